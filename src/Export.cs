@@ -1,0 +1,12 @@
+namespace TagTool
+{
+  /// <summary>
+  /// Has no members beyond its constructor.
+  /// </summary>
+  public class Export
+  {
+    public Export()
+    {
+    }
+	}
+}
