@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.IO.Ports;
 using System.Xml.Serialization;
 using TagTool.Properties;
-using TagTool.Cmds;
 using System.Threading;
 using System.ComponentModel;
 

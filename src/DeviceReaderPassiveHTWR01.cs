@@ -113,7 +113,7 @@ public class DeviceReaderPassiveHTWR01 : DeviceReaderPassive
             var comAddress = Convert.ToByte(255);
 
             var comPort = 1;
-            // The COM number is parsed from the port name; it stays at 1 if parsing fails.
+            // The COM number is parsed from the port name; it is 0 if parsing fails.
             Utils.ExtractInt(TypedSettings.PortName, out comPort);
 
             var result = StaticClassReaderB.OpenComPort(comPort, ref comAddress, (byte)5, ref m_PortIdx);

@@ -1,5 +1,4 @@
 using System;
-using UHF;
 using System.Xml.Serialization;
 using System.Text.RegularExpressions;
 

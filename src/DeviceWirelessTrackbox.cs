@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using System.Reflection;
-using UHF;
 using System.Xml.Serialization;
 using System.Windows.Forms;
 using TagTool.Properties;

@@ -3,7 +3,6 @@ using System.Text;
 using System.Security.Cryptography;
 using System.IO.Compression;
 using System.IO;
-using UHF;
 
 namespace TagTool
 {

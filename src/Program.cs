@@ -57,7 +57,7 @@ namespace TagTool
       Dbg.Init();
       Dbg.LogLevel = Dbg.Level.Error;
 
-      Dbg.Log(Dbg.Level.Internal);
+      Dbg.Log(Dbg.Level.Internal, null, null);
       Dbg.Log(Dbg.Level.Internal, null, string.Format("Started {0} V{1}", Application.ProductName, Application.ProductVersion));
       Dbg.Log(Dbg.Level.Internal, null, string.Format("{0} {1}", EmbeddedVersionInformation.Hash, EmbeddedVersionInformation.Package));
 
@@ -136,7 +136,7 @@ namespace TagTool
           // elevated execution rejected by OS.. just carry on
         }
 
-        Dbg.Log(Dbg.Level.Verbose, null, "Running as admin : " + UacHelper.IsProcessElevated);
+        Dbg.Log(Dbg.Level.Detail, null, "Running as admin : " + UacHelper.IsProcessElevated);
 
         // Cancelling the wizard ends the application before the main window opens.
         if (Manager.Settings.General.ShowStartupWizard && new frmWizard(Manager).ShowDialog() != DialogResult.OK)

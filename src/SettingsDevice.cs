@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
 using System.Xml.Serialization;
-using UHF;
 using TagTool.Properties;
 
 namespace TagTool
@@ -47,6 +46,20 @@ namespace TagTool
 
         [Browsable(false)]
         public bool LockUpdates { get; set; }
+
+        protected MultiPropertyList m_Properties;
+
+        [XmlIgnore]
+        [Browsable(false)]
+        public MultiPropertyList Properties
+        {
+            get
+            {
+                if (m_Properties == null)
+                    m_Properties = new MultiPropertyList(new SettingsBase[] { this });
+                return m_Properties;
+            }
+        }
 
         public SettingsDevice()
         {

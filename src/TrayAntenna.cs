@@ -51,7 +51,7 @@ namespace TagTool
         {
             if (this.IsInitialized && detection.DetectionTime >= this.ScanStart && detection.DetectionTime < this.ScanEnd)
             {
-                Dbg.Log(Dbg.Level.All, this, "Assigning " + detection + " to " + this);
+                Dbg.Log(Dbg.Level.Detail, this, "Assigning " + detection + " to " + this);
                 lock (detection)
                 {
                     detection.TrayScanAntenna = this.Index;

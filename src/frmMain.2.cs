@@ -46,7 +46,7 @@ namespace TagTool
         /// The message ID is only known at run time, from RegisterWindowMessage. That is why it is
         /// stored in a field and compared against m.Msg, rather than being a constant.
         /// </summary>
-        int m_MessageActivate = (int)WinAPI.RegisterWindowMessage(MESSAGE_ACTIVATE);
+        uint m_MessageActivate = WinAPI.RegisterWindowMessage(MESSAGE_ACTIVATE);
 
         protected override void WndProc(ref Message m)
         {
@@ -117,7 +117,7 @@ namespace TagTool
             else if (x is Participant) id = (x as Participant).TransponderId;
             // Grouping is by ID prefix, not the full ID. If the model is none of the three known
             // types, the empty string is passed to GetPrefix.
-            return Tag.GetPrefix(id);
+            return TagTool.Tag.GetPrefix(id);
         }
 
         public object BibNumGroupKeyGetter(object x)
@@ -901,7 +901,7 @@ namespace TagTool
 
              // The cover is printed automatically only when print mode is on and the scan
              // succeeded without a check being required.
-             if (tsbTraysModePrint.Checked && m_Manager.TrayScanTray != null && m_Manager.TrayScanTray.ScanState == Tray.ScanStates.Successful && m_Manager.TrayScanTray.CheckState == Tray.CheckStates.NoCheck)
+             if (tsbTraysModePrint.Checked && m_Manager.TrayScanTray != null && m_Manager.TrayScanTray.ScanState == Tray.ScanStates.Successful && m_Manager.TrayScanTray.CheckState == Tray.ScanStates.None)
              {
                  tslTrayScanStatus.Text = "Printing tray cover...";
                  tstTrays.Update();

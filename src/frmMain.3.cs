@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.IO;
 using System.Diagnostics;
-using UHFReader09CSharp;
 using System.Text.RegularExpressions;
 using BrightIdeasSoftware;
 
@@ -200,7 +199,7 @@ namespace TagTool
 			Device device = e.Model as Device;
 			if (e.ColumnIndex == 0) e.SubItem.Font = new Font(e.SubItem.Font, FontStyle.Bold);
 			// The cast is not null-checked, so every model in this list must be a Device.
-			e.Item.ForeColor = (device.State == Device.States.NotPresent) ? Color.Gray : SystemColors.WindowText;
+			e.Item.ForeColor = (device.State == Device.DeviceState.NotPresent) ? Color.Gray : SystemColors.WindowText;
 			if (device.IsNewerFirmwareAvailable || device.HasWarning)
 			{
 				e.SubItem.BackColor = Color.NavajoWhite;
@@ -532,7 +531,7 @@ namespace TagTool
 
 		private void tsbDeviceAdvanced_CheckedChanged(object sender, EventArgs e)
 		{
-			plvDeviceDetails.PropertyScope = tsbDeviceAdvanced.Checked ? Property.Scopes.Advanced : Property.Scopes.Default;
+			plvDeviceDetails.PropertyScope = tsbDeviceAdvanced.Checked ? Property.Scopes.Extended : Property.Scopes.Standard;
 			UpdateSelectedDeviceDetails();
 		}
 

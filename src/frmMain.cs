@@ -10,11 +10,28 @@ using System.Threading;
 using System.Windows.Forms;
 using BrightIdeasSoftware;
 using TagTool.Properties;
+using static TagTool.Manager;
 
 namespace TagTool
 {
 	public partial class frmMain : Form
 	{
+		const string STR_NO = "-";
+		const int DEFAULTCAP_TAGS = 32;
+
+		private Manager m_Manager;
+		private List<Device> m_SelectedDevices = new List<Device>();
+		private List<Detection> m_SelectedDetections = new List<Detection>();
+		private List<Tag> m_SelectedTags = new List<Tag>();
+		private List<Output> m_SelectedOutputs = new List<Output>();
+		private System.Windows.Forms.Timer m_SelectionDelayTimer;
+		private Tray m_PrintTray;
+		private bool m_ReadingTransponderIds;
+		private TabPage m_SelectedTab;
+		private List<TabPage> m_TabPages;
+		private Dictionary<ObjectListView, byte[]> m_DefaultListStates;
+		private bool m_LockUpdate;
+		private bool m_Closing;
 		private bool m_Startup = true;
 		private DateTime m_LastImportantMessage = DateTime.MinValue;
 
@@ -28,8 +45,6 @@ namespace TagTool
 
 
 			Application.ThreadException += Application_ThreadException;
-
-			m_MessageActivate = WinAPI.RegisterWindowMessage(MESSAGE_ACTIVATE);
 
 			m_Manager.TrayScanFinished += M_TrayScanner_TrayScanFinished;
 
