@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+namespace TagTool.Tests
+{
+    /// <summary>
+    /// One data folder for the whole test run (Manager's paths are static), the registry key every
+    /// Windows has, and answers for the program's message boxes.
+    /// </summary>
+    public static class TestEnv
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "tagtool-tests-" + Guid.NewGuid().ToString("N"));
+
+        static TestEnv()
+        {
+            Directory.CreateDirectory(Root);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Root);
+            string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+            Directory.CreateDirectory(Path.Combine(home, ".mono/registry/CurrentUser/software/microsoft/windows/currentversion/run"));
+        }
+
+        public static string DataPath => Manager.DATA_PATH;
+
+        /// <summary>A Manager on an empty data folder, with no online version check.</summary>
+        public static Manager NewManager()
+        {
+            if (Directory.Exists(Manager.DATA_PATH))
+                Directory.Delete(Manager.DATA_PATH, true);
+            Settings settings = new Settings();
+            settings.General.OnlineVersionCheck = false;
+            Directory.CreateDirectory(Manager.DATA_PATH);
+            settings.Save(Manager.SETTINGS_FILE);
+            Manager manager = new Manager();
+            typeof(Manager).Assembly.GetType("TagTool.Program").GetProperty("Manager").SetValue(null, manager);
+            return manager;
+        }
+
+        public static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+        }
+
+        public static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
+        }
+
+        /// <summary>
+        /// Runs the action while every message box that opens is answered; returns their texts.
+        /// </summary>
+        public static List<string> Answering(DialogResult answer, Action action)
+        {
+            List<string> texts = new List<string>();
+            Timer timer = new Timer { Interval = 50 };
+            timer.Tick += delegate
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (!f.GetType().Name.Contains("MessageBox"))
+                        continue;
+                    FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+                    texts.Add(text != null ? (string)text.GetValue(f) : f.Text);
+                    f.DialogResult = answer;
+                }
+            };
+            timer.Start();
+            try
+            {
+                action();
+            }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+            }
+            return texts;
+        }
+    }
+}
