@@ -358,6 +358,11 @@ namespace BrightIdeasSoftware
         {
             FinishCellEdit();
             base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
             // The base list has no group task links; a click on a group's header line, just above
             // its first row, counts as a click on the group's task.
             if (GroupTaskClicked == null || !ShowGroups || Items.Count == 0 || HitTest(e.Location).Item != null)
@@ -368,8 +373,9 @@ namespace BrightIdeasSoftware
                 if (item == null)
                     continue;
                 OLVGroup group = (item.Group == null) ? null : item.Group.Tag as OLVGroup;
+                // Raised after the list has handled the click, which clears the selection.
                 if (group != null && !string.IsNullOrEmpty(group.Task) && item.Group.Items[0] == item)
-                    GroupTaskClicked(this, new GroupTaskClickedEventArgs(group));
+                    BeginInvoke(new MethodInvoker(() => GroupTaskClicked(this, new GroupTaskClickedEventArgs(group))));
                 break;
             }
         }
