@@ -41,7 +41,7 @@ namespace TagTool
         public void UpdateStatus()
         {
             lblStatus.Text = m_Manager.Status;
-            lblStatus.Update();
+            Application.DoEvents();
         }
     }
 }
