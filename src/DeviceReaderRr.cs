@@ -602,7 +602,7 @@ namespace TagTool
                         // Each retry rewinds to the page start, so the same bytes are resent and
                         // cur ends past the page only once it is accepted.
                         cur = firstByte;
-                        for (int b = 0; b < pageSize; b++)
+                        for (int b = 0; b < pageSize && cur < fw.Size; b++)
                         {
                             sum ^= fw.Data[cur];
                             if (++cur >= fw.Size)
