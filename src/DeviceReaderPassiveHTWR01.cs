@@ -169,7 +169,7 @@ public class DeviceReaderPassiveHTWR01 : DeviceReaderPassive
             var minor = Convert.ToInt32(versionInfo[1]);
             TypedSettings.FirmwareVersion = string.Format("{0}.{1}", major, minor);
 
-            GetSettings();
+            GetSettings(true);
         }
         finally
         {

@@ -1,4 +1,5 @@
-// Stand-in for the vendor's UHF reader library (ReaderB.StaticClassReaderB), written from TagTool's calls; plays an HTWR01 reader on the COM numbers in TAGTOOL_HTWR01_PORT, reporting the EPCs of the file TAGTOOL_HTWR01_EPCS.
+// Stand-in for the vendor's UHF reader library (ReaderB.StaticClassReaderB), written from TagTool's calls; plays an HTWR01 reader on the COM numbers in TAGTOOL_HTWR01_PORT, reporting the EPCs of the file TAGTOOL_HTWR01_EPCS;
+// as TagTool's message says, it opens COM1-9 only. Power writes are logged to the file TAGTOOL_PASSIVE_LOG.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +20,7 @@ namespace ReaderB
         public static int OpenComPort(int port, ref byte comAdr, byte baud, ref int frmPortIndex)
         {
             var plugged = Environment.GetEnvironmentVariable("TAGTOOL_HTWR01_PORT") ?? "";
-            if (Array.IndexOf(plugged.Split(',', ' '), port.ToString()) < 0)
+            if (port > 9 || Array.IndexOf(plugged.Split(',', ' '), port.ToString()) < 0)
                 return ERR_COMM;
 
             lock (m_OpenPorts)
@@ -44,8 +45,8 @@ namespace ReaderB
             if (!IsOpen(frmPortIndex))
                 return ERR_COMM;
 
-            versionInfo[0] = 1;
-            versionInfo[1] = 0;
+            versionInfo[0] = 2;
+            versionInfo[1] = 4;
             readerType = 0x09;
             dmaxfre = 14;
             dminfre = 0;
@@ -70,6 +71,7 @@ namespace ReaderB
                 return ERR_COMM;
 
             m_Power = power;
+            Log(string.Format("HTWR01 COM{0}: power {1}", frmPortIndex, power));
             return 0;
         }
 
@@ -102,6 +104,16 @@ namespace ReaderB
                 cardNum++;
             }
             return cardNum > 0 ? INVENTORY_DONE : NO_TAG;
+        }
+
+        private static void Log(string line)
+        {
+            var file = Environment.GetEnvironmentVariable("TAGTOOL_PASSIVE_LOG");
+            if (string.IsNullOrEmpty(file))
+                return;
+
+            using (var writer = new StreamWriter(new FileStream(file, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)))
+                writer.WriteLine(line);
         }
 
         private static bool IsOpen(int frmPortIndex)

@@ -1,4 +1,5 @@
-// Stand-in for the vendor's RD200 reader library (RfidDotNet.RD200), written from TagTool's calls; TAGTOOL_RD200_COUNT readers are plugged in, reporting the EPCs of the file TAGTOOL_RD200_EPCS.
+// Stand-in for the vendor's RD200 reader library (RfidDotNet.RD200), written from TagTool's calls; TAGTOOL_RD200_COUNT readers are plugged in, reporting the EPCs of the file TAGTOOL_RD200_EPCS;
+// their actions, setting writes and reboots are logged to the file TAGTOOL_PASSIVE_LOG.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,6 +55,7 @@ namespace RfidDotNet
 
         public void Reboot()
         {
+            Log("reboot");
             Disconnect();
         }
 
@@ -64,6 +66,7 @@ namespace RfidDotNet
 
         public bool DoReaderAction(ReaderAction action)
         {
+            Log(action.ToString());
             return true;
         }
 
@@ -93,6 +96,7 @@ namespace RfidDotNet
                 return false;
 
             m_ReadCardMode = new[] { mode1, mode2, beep, mode4, mode5 };
+            Log("beep " + beep);
             return true;
         }
 
@@ -107,6 +111,7 @@ namespace RfidDotNet
                 return false;
 
             m_Range = range;
+            Log("frequency " + range);
             return true;
         }
 
@@ -121,7 +126,18 @@ namespace RfidDotNet
                 return false;
 
             m_Power = power;
+            Log("power " + power);
             return true;
+        }
+
+        private void Log(string line)
+        {
+            var file = Environment.GetEnvironmentVariable("TAGTOOL_PASSIVE_LOG");
+            if (string.IsNullOrEmpty(file))
+                return;
+
+            using (var writer = new StreamWriter(new FileStream(file, FileMode.Append, FileAccess.Write, FileShare.ReadWrite)))
+                writer.WriteLine("RD200 {0}: {1}", m_Index, line);
         }
 
         /// <summary>
