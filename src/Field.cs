@@ -286,11 +286,12 @@ namespace TagTool
 						Graphics gg = Graphics.FromImage(bmp);
 						RectangleF clip = gg.VisibleClipBounds;
 						gg.DrawString(d, Font, new SolidBrush(FontColor), clip, GetStringFormat());
+						gg.Dispose();
 
 						// The cast depends on TextRotation matching the first four RotateFlipType
 						// values, which are no flip with 0, 90, 180 and 270 degree turns.
 						bmp.RotateFlip((RotateFlipType)Rotation);
-						g.DrawImage(bmp, rect.Location);
+						g.DrawImage(bmp, rect);
 					}
 					else
 					{

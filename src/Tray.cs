@@ -367,6 +367,7 @@ namespace TagTool
             // The caller owns the returned bitmap; Invalidate disposes the one stored in
             // DisplayImage.
             Draw(g, PointF.Empty, false, showRectangles);
+            g.Dispose();
 
             return img;
         }

@@ -58,7 +58,7 @@ namespace TagTool
 
             Panel pnlButtons = new Panel();
             pnlButtons.Dock = DockStyle.Bottom;
-            pnlButtons.Height = 40;
+            pnlButtons.Size = new Size(640, 40);
             AddButton(pnlButtons, "Add Field", 12, AnchorStyles.Left, btnAddField_Click);
             AddButton(pnlButtons, "Remove Field", 93, AnchorStyles.Left, btnRemoveField_Click);
             AddButton(pnlButtons, "OK", 472, AnchorStyles.Right, btnOk_Click);

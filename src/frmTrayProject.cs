@@ -54,7 +54,7 @@ namespace TagTool
 
             Panel pnlButtons = new Panel();
             pnlButtons.Dock = DockStyle.Bottom;
-            pnlButtons.Height = 40;
+            pnlButtons.Size = new Size(420, 40);
             pnlButtons.Controls.Add(btnOk);
             pnlButtons.Controls.Add(btnCancel);
 
