@@ -363,6 +363,9 @@ namespace BrightIdeasSoftware
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
+            // Mono raises MouseClick only over the first column unless FullRowSelect is set.
+            if (e.Button == MouseButtons.Left && CellEditActivation == CellEditActivateMode.SingleClick)
+                StartCellEditAt(e.Location);
             // The base list has no group task links; a click on a group's header line, just above
             // its first row, counts as a click on the group's task.
             if (GroupTaskClicked == null || !ShowGroups || Items.Count == 0 || HitTest(e.Location).Item != null)
@@ -591,13 +594,6 @@ namespace BrightIdeasSoftware
         private void EditControl_Leave(object sender, EventArgs e)
         {
             FinishCellEdit();
-        }
-
-        protected override void OnMouseClick(MouseEventArgs e)
-        {
-            base.OnMouseClick(e);
-            if (CellEditActivation == CellEditActivateMode.SingleClick)
-                StartCellEditAt(e.Location);
         }
 
         protected override void OnMouseDoubleClick(MouseEventArgs e)
