@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Builds TagTool and starts it under Xvfb (Mono), with what Windows would have: the registry's Run key.
-# ./start.sh --box [device.py active options] [-- program arguments]: with a stand-in active box plugged in on COM5.
+# ./start.sh --box [KIND] [device.py options] [--box ...] [-- program arguments]: with stand-in devices plugged in on
+#   COM5, COM6, ... (KIND: active (the default), trayscanner, management or barcode).
 # ./start.sh --htwr01 COMn / --rd200 (each repeatable) [-- program arguments]: with stand-in passive readers plugged in.
 set -euo pipefail
 cd "$(dirname "$0")"
@@ -21,16 +22,23 @@ fi
 mkdir -p ~/.mono/registry/CurrentUser/software/microsoft/windows/currentversion/run
 export MONO_IOMAP=all
 if [ "${1:-}" = "--box" ]; then
-    shift; box=()
-    while [ $# -gt 0 ] && [ "$1" != "--" ]; do box+=("$1"); shift; done
-    [ $# -gt 0 ] && shift
-    dir=${TMPDIR:-/tmp}/tagtool-box
+    dir=${TMPDIR:-/tmp}/tagtool-box pids= n=5
     export TAGTOOL_COM_DIR=$dir/com TAGTOOL_PNP_FILE=$dir/pnp.txt
-    mkdir -p "$TAGTOOL_COM_DIR" && : > "$dir/passings.txt" && rm -f "$TAGTOOL_PNP_FILE"
-    python3 stubs/devices/device.py active --input "$dir/passings.txt" --log "$dir/box.log" ${box[@]+"${box[@]}"} &
-    trap "kill $! 2>/dev/null || true" EXIT
-    for _ in $(seq 50); do [ -s "$TAGTOOL_PNP_FILE" ] && break; sleep 0.1; done
-    echo "Stand-in box plugged in: add passings (a transponder id a line) to $dir/passings.txt; its log: $dir/box.log"
+    mkdir -p "$TAGTOOL_COM_DIR" && rm -f "$TAGTOOL_PNP_FILE"
+    while [ "${1:-}" = "--box" ]; do
+        shift; kind=active box=()
+        case "${1:-}" in active|trayscanner|management|barcode) kind=$1; shift;; esac
+        while [ $# -gt 0 ] && [ "$1" != "--" ] && [ "$1" != "--box" ]; do box+=("$1"); shift; done
+        if [ $n = 5 ]; then input=$dir/passings.txt log=$dir/box.log; else input=$dir/COM$n.txt log=$dir/COM$n.log; fi
+        : > "$input"
+        python3 stubs/devices/device.py $kind --port COM$n --input "$input" --log "$log" ${box[@]+"${box[@]}"} &
+        pids="$pids $!"
+        echo "Stand-in $kind plugged in on COM$n: its input lines go to $input, its log: $log"
+        n=$((n + 1))
+    done
+    [ "${1:-}" = "--" ] && shift
+    trap "kill$pids 2>/dev/null || true" EXIT
+    for _ in $(seq 50); do [ "$(cat "$TAGTOOL_PNP_FILE" 2>/dev/null | wc -l)" -ge $((n - 5)) ] && break; sleep 0.1; done
 fi
 if [ "${1:-}" = "--htwr01" ] || [ "${1:-}" = "--rd200" ]; then
     dir=${TMPDIR:-/tmp}/tagtool-passive ports=

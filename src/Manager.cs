@@ -521,7 +521,7 @@ namespace TagTool
             foreach (Output o in m_Outputs)
                 o.StopWorker();
 
-            foreach (Device d in m_Devices)
+            foreach (Device d in m_Devices.ToArray())
                 d.WaitForWorkerIsReady();
             while (m_DeviceCheckWorker.IsBusy)
                 Application.DoEvents();
@@ -1025,7 +1025,7 @@ namespace TagTool
         {
             if (WirelessReader == null)
             {
-                WirelessReader = m_Devices.Find(delegate(Device d) { return d.Settings.Serialnumber == Settings.WirelessReaderId; }) as DeviceReaderActive;
+                WirelessReader = m_Devices.Find(delegate(Device d) { return d.Settings.Serialnumber == Settings.WirelessReaderId && (d as DeviceReaderActive)?.BoxType == DeviceReaderRr.BoxTypes.ManagementBox; }) as DeviceReaderActive;
                 if (WirelessReader == null && AvailableWirelessReaders.Count > 0)
                     WirelessReader = AvailableWirelessReaders[0];
             }

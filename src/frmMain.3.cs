@@ -800,6 +800,9 @@ namespace TagTool
 			tsbTraysModeScan.Image = tsbTraysModeScan.Checked ? TagTool.Properties.Resources.bullet_green : TagTool.Properties.Resources.bullet_red;
 			tsbTraysModePrint.Image = tsbTraysModePrint.Checked ? TagTool.Properties.Resources.bullet_green : TagTool.Properties.Resources.bullet_red;
 			tsbTraysModeCheck.Image = tsbTraysModeCheck.Checked ? TagTool.Properties.Resources.bullet_green : TagTool.Properties.Resources.bullet_red;
+			m_Manager.Project.DoScan = tsbTraysModeScan.Checked;
+			m_Manager.Project.DoPrint = tsbTraysModePrint.Checked;
+			m_Manager.Project.DoCheck = tsbTraysModeCheck.Checked;
 		}
 
 		private void tsbTraysEditProject_Click(object sender, EventArgs e)

@@ -7,6 +7,14 @@ is listed in the PnP file $TAGTOOL_PNP_FILE (what the WMI stand-in stubs/Managem
                      [--serial 12345] [--firmware 2.6.1234] [--hardware 2.3] [--input FILE|-] [--log FILE]
                      [--refuse-page N]
 
+    device.py trayscanner [the options of active]    input also: "place ROW COL [ID ...]" (the tags on a place,
+                     from 1: 5 rows, 4 columns), "clear", "button" (the box's button: a marker passing ffff, hits ff)
+    device.py management [the options of active]     input also: "trackbox ADDR [KEY=VALUE ...]" adds or changes a
+                     track box in radio range (keys: channel, dbm, battery, customer, type, on, firmware and its
+                     settings name, pin, apn, apnuser, apnpass, trackpingurl, statusurl, firmwareurl)
+    device.py barcode [--port COM5] [--serial S] [--firmware F] [--input FILE|-] [--log FILE]
+                     input: "code TEXT" (the code in front of it, \t and \n as escapes), "code" (none)
+
 --input: each line added to FILE (followed as it grows), or read from stdin ("-"; its end unplugs the device):
   * a passing "ID[;wakeup;ts;hits;RL;batt;temp;intDet;loop;chan;intActive]" (the box's ASCII passing fields, hex;
     missing or empty fields are filled: a new wakeup count, the box clock now, hits 5, RL 6b, 3.0 V, 20 C, ...)
@@ -15,7 +23,7 @@ is listed in the PnP file $TAGTOOL_PNP_FILE (what the WMI stand-in stubs/Managem
 --log: every line received and sent (and each firmware page) is appended to FILE.
 SIGTERM, SIGINT or the end of --input - unplug the device (link and PnP line removed).
 """
-import argparse, fcntl, os, select, signal, sys, threading, time, tty
+import argparse, fcntl, os, re, select, signal, sys, threading, time, tty
 
 
 class Device:
@@ -88,16 +96,22 @@ class Device:
                         block, self.buf = self.buf[:self.need], self.buf[self.need:]
                         self.need = 0
                         self.on_bytes(block)
-                    elif b"\n" in self.buf:
-                        line, self.buf = self.buf.split(b"\n", 1)
-                        line = line.decode("ascii", "replace").rstrip("\r")
+                    else:
+                        line = self.take()
+                        if line is None:
+                            break
                         self.log("<< " + line)
                         self.on_line(line)
-                    else:
-                        break
                 for due in [t for t in self.timers if t[0] <= time.time()]:
                     self.timers.remove(due)
                     due[1]()
+
+    def take(self):
+        """The next complete message received (a line), or None."""
+        if b"\n" not in self.buf:
+            return None
+        line, self.buf = self.buf.split(b"\n", 1)
+        return line.decode("ascii", "replace").rstrip("\r")
 
     def unplug(self):
         self.edit_pnp(lambda lines: lines)
@@ -209,7 +223,8 @@ class ActiveBox(Device):
         count = len(self.passings)
         first_ts = self.passing_ts(0) if count else 0
         last_ts = self.passing_ts(count - 1) if count else 0
-        self.reply(cmd, 0, "%X;%X;%X;%X;%X" % (count, 1, first_ts, count, last_ts))
+        # Empty, the last id is the one the next passing gets (a tray scanner reads on from it).
+        self.reply(cmd, 0, "%X;%X;%X;%X;%X" % (count, 1, first_ts, max(count, 1), last_ts))
 
     def cmd_PASSINGGET(self, cmd, first):
         start = int(first, 16)
@@ -313,20 +328,187 @@ class ActiveBox(Device):
             else:
                 self.info[self.INFO_NAMES[name]] = int(value, 0)
             return
-        fields = (line.split(";") + [""] * 11)[:11]
-        self.wakeups += 1
-        defaults = [None, "%04x" % self.wakeups, "%08x" % self.clock(), "5", "6b", "1e", "14", "01",
-                    "%02x" % self.config[0x07], "%x" % self.config[0x06], "00"]
-        passing = ";".join(f or d for f, d in zip(fields, defaults))
         with self.lock:
             if self.writing_config:
-                self.send("ACK %s config written" % fields[0])
+                self.send("ACK %s config written" % line.split(";")[0])
             else:
-                self.passings.append(passing)
-                self.log("passing %d: %s" % (len(self.passings), passing))
+                self.store(self.passing(line))
+
+    def passing(self, line, ts=None):
+        """The box's passing line for "ID[;fields]", empty fields filled (the timestamp with ts or the clock now)."""
+        fields = (line.split(";") + [""] * 11)[:11]
+        self.wakeups += 1
+        defaults = [None, "%04x" % self.wakeups, "%08x" % (self.clock() if ts is None else ts), "5", "6b", "1e", "14",
+                    "01", "%02x" % self.config[0x07], "%x" % self.config[0x06], "00"]
+        return ";".join(f or d for f, d in zip(fields, defaults))
+
+    def store(self, passing):
+        self.passings.append(passing)
+        self.log("passing %d: %s" % (len(self.passings), passing))
 
 
-KINDS = {"active": ActiveBox}
+class TrayScanner(ActiveBox):
+    """A tray scanner box: 5 row and 4 column antennas under a tray of 5 x 4 places. TRAYSCAN;00 scans with the CONFSET
+    parameters (A0 power, A1 antenna time and A3 row/column switch time in clock ticks, A2 ramp-up in 10 ticks, A4
+    repetitions): a marker passing (id 00000127, mode = antenna index (row << 4 | column) and pass) opens each antenna's
+    window and the tags on its places pass in it; TRAYSCAN;FF aborts. Every scan line is also stored as a passing."""
+    MARKER = "00000127"
+
+    def __init__(self, args):
+        super().__init__(args)
+        self.config.update({0xA0: 20, 0xA1: 12, 0xA2: 20, 0xA3: 200, 0xA4: 0})
+        self.places = {}             # (row, col) from 1: the transponder ids on that place
+
+    @classmethod
+    def add_options(cls, parser):
+        super().add_options(parser)
+        parser.set_defaults(box_type="trayscanner")
+
+    def cmd_TRAYSCAN(self, cmd, param):
+        self.timers = []
+        self.send("%s;00" % cmd)
+        if int(param, 16) == 0xFF:
+            return self.send("")
+        start = t = self.clock()
+        lines = [(t, self.marker(0, 0, t))]
+        t += self.config[0xA2] * 10
+        for scan_pass in range(self.config[0xA4] + 1):
+            for antennas, on in (([(r, 0) for r in range(1, 6)], lambda a, p: p[0] == a[0]),
+                                 ([(0, c) for c in range(1, 5)], lambda a, p: p[1] == a[1])):
+                for antenna in antennas:
+                    ids = [i for place, tags in sorted(self.places.items()) if on(antenna, place) for i in tags]
+                    lines.append((t, self.marker((antenna[0] << 4) | antenna[1], scan_pass, t)))
+                    lines += [(t + 1 + n, self.passing(i, t + 1 + n)) for n, i in enumerate(ids)]
+                    t += max(self.config[0xA1], len(ids) + 2)
+                t += self.config[0xA3]
+        lines.append((t, self.marker(0, 0, t)))
+        for ts, line in lines:
+            self.after((ts - start) / 256.0, lambda line=line: (self.store(line), self.send(line)))
+        self.after((t - start) / 256.0 + 0.01, lambda: self.send(""))
+
+    def marker(self, antenna, scan_pass, ts):
+        return self.passing("%s;%02X%02X" % (self.MARKER, antenna, scan_pass), ts)
+
+    def on_input(self, line):
+        words = line.split()
+        if words[0] == "place":
+            self.places[(int(words[1]), int(words[2]))] = words[3:]
+        elif words[0] == "clear":
+            self.places = {}
+        elif words[0] == "button":
+            self.store(self.passing("%s;ffff;;ff" % self.MARKER))
+        else:
+            super().on_input(line)
+
+
+class ManagementBox(ActiveBox):
+    """A management box relaying "@ADDR:CH<CMD" (no ADDR: to all) by radio to the simulated track boxes on channel CH,
+    whose replies come as "@ADDR:CH-NNdBm>REPLY"; an addressed command nobody answers gives REMOTE COMMAND SEND ERROR."""
+    TRACKBOX = {"channel": "0", "dbm": "-50", "battery": "80", "customer": "0", "type": "TrackBox", "on": "1",
+                "firmware": "12.345", "name": "", "pin": "", "apn": "", "apnuser": "", "apnpass": "",
+                "trackpingurl": "", "statusurl": "", "firmwareurl": ""}
+
+    def __init__(self, args):
+        super().__init__(args)
+        self.trackboxes = {}
+
+    @classmethod
+    def add_options(cls, parser):
+        super().add_options(parser)
+        parser.set_defaults(box_type="management")
+
+    def on_line(self, line):
+        route = re.match(r"^@(\d*):(\d*)<(.*)$", line)
+        if not route:
+            return super().on_line(line)
+        channel = int(route.group(2)) if route.group(2) else self.config[0x06]
+        if not route.group(1):
+            self.config[0x06] = channel     # a broadcast switches the box to it (the program sets it back)
+        boxes = [(a, b) for a, b in sorted(self.trackboxes.items()) if b["on"] == "1" and int(b["channel"]) == channel
+                 and route.group(1) in ("", str(a))]
+        for n, (address, box) in enumerate(boxes):
+            self.after(0.05 * (n + 1), lambda a=address, b=box: self.relay(a, b, channel, route.group(3)))
+        if not boxes and route.group(1):
+            self.after(0.2, lambda: self.send("REMOTE COMMAND SEND ERROR"))
+
+    def relay(self, address, box, channel, cmd):
+        name, _, value = cmd.partition("=")
+        if name.upper() == "INFO":
+            reply = ("INFO=5 %s=%d %s 12V5 %s%% CHG=FAST CH=%s CID=%s RSSI=70 SIM=OK NET=OK"
+                     % (box["type"], address, box["firmware"], box["battery"], box["channel"], box["customer"]))
+        elif name.upper() == "MODEM":
+            reply = "MODEM=M1 IMEI=3520990%08d IMSI=26201%010d ICC=8949%015d" % (address, address, address)
+        elif name.upper() == "VERSION":
+            reply = "VERSION=%s SVN=%s %s HW=10" % (box["firmware"].split(".")[0], box["firmware"].split(".")[1], box["type"])
+        elif cmd.upper() == "SHUTDOWN":
+            reply, box["on"] = "SHUTDOWN", "0"
+        else:
+            if value != "?":
+                box[name.lower()] = value
+            reply = "%s=%s" % (name, box.get(name.lower(), ""))
+        self.send("@%d:%d-%ddBm>%s" % (address, channel, abs(int(box["dbm"])), reply))
+
+    def on_input(self, line):
+        words = line.split()
+        if words[0] == "trackbox":
+            box = self.trackboxes.setdefault(int(words[1]), dict(self.TRACKBOX))
+            box.update(dict(w.split("=", 1) for w in words[2:]))
+        else:
+            super().on_input(line)
+
+
+class BarcodeScanner(Device):
+    """A barcode scanner on its USB serial port: menu commands (SYN M CR command, then ! or .) answered with the command,
+    ACK and the terminator (REVINF with its product lines), a trigger (SYN T CR) with the code in front of it and CR,
+    SYN U CR ends the trigger."""
+    USB_ID = "USB\\VID_0C2E&PID_0B6A&MI_00\\7&%s&0&0000"
+    NAME = "USB Serial Device"
+
+    def __init__(self, args):
+        super().__init__(args)
+        self.code = None
+
+    @classmethod
+    def add_options(cls, parser):
+        super().add_options(parser)
+        parser.add_argument("--serial", default="15123B4567", help="serial number (default 15123B4567)")
+        parser.add_argument("--firmware", default="BK000123AAA", help="firmware (default BK000123AAA)")
+
+    def device_id(self):
+        return self.USB_ID % self.args.serial
+
+    def take(self):
+        start = self.buf.find(b"\x16")
+        self.buf = self.buf[start:] if start >= 0 else b""
+        m = re.match(rb"\x16(M\r([^!.]*[!.])|([TU])\r)", self.buf)
+        if not m:
+            return None
+        self.buf = self.buf[m.end():]
+        return ("MENU " + m.group(2).decode()) if m.group(2) else {"T": "TRIGGER", "U": "UNTRIGGER"}[m.group(3).decode()]
+
+    def write(self, text):
+        self.log(">> " + text.encode("unicode_escape").decode())
+        self.send_bytes(text.encode("latin-1"))
+
+    def on_line(self, line):
+        if line.startswith("MENU "):
+            cmd, term = line[5:-1], line[-1]
+            if cmd == "REVINF":
+                cmd += "".join("\r\n%s: %s" % kv for kv in (("Product Name", "Barcode Scanner"), ("Firmware Revision",
+                       self.args.firmware), ("Boot Revision", "BK000001"), ("Serial Number", self.args.serial))) + "\r\n"
+            self.write(cmd + "\x06" + term)
+        elif line == "TRIGGER" and self.code is not None:
+            self.after(0.1, lambda code=self.code: self.write(code + "\r"))
+        elif line == "UNTRIGGER":
+            self.timers = []
+
+    def on_input(self, line):
+        """"code TEXT" puts the code TEXT (backslash escapes as in Python, e.g. \t, \n) in front of it; "code" takes it away."""
+        if line.split()[0] == "code":
+            self.code = line[5:].encode("latin-1").decode("unicode_escape") if len(line) > 4 else None
+
+
+KINDS = {"active": ActiveBox, "trayscanner": TrayScanner, "management": ManagementBox, "barcode": BarcodeScanner}
 
 
 def follow(path, device):
@@ -340,7 +522,8 @@ def follow(path, device):
         if line.endswith("\n"):
             try:
                 if line.strip():
-                    device.on_input(line.strip())
+                    with device.lock:
+                        device.on_input(line.strip())
             except (KeyError, ValueError) as e:
                 device.log("bad input %r: %s" % (line.strip(), e))
         elif f is sys.stdin:
