@@ -53,9 +53,17 @@ DWORD RegisterWindowMessage(const char *s)
 }
 intptr_t SendMessage(HANDLE w, DWORD m, intptr_t wp, intptr_t lp) { return 0; }
 HANDLE RegisterDeviceNotification(HANDLE w, void *filter, DWORD flags) { return (HANDLE)1; }
-HANDLE GetForegroundWindow(void) { return 0; }
-DWORD GetWindowThreadProcessId(HANDLE w, DWORD *pid) { if (pid) *pid = 0; return 0; }
-int GetWindowText(HANDLE w, char *buf, int n) { if (n > 0) memset(buf, 0, n > 1 ? 2 : 1); return 0; }
+/* The foreground window is played by $TAGTOOL_FOREGROUND, "<pid>:<title>"; unset, there is none. */
+HANDLE GetForegroundWindow(void) { return getenv("TAGTOOL_FOREGROUND") ? (HANDLE)1 : 0; }
+DWORD GetWindowThreadProcessId(HANDLE w, DWORD *pid) { if (pid) *pid = w && getenv("TAGTOOL_FOREGROUND") ? (DWORD)atol(getenv("TAGTOOL_FOREGROUND")) : 0; return 0; }
+int GetWindowText(HANDLE w, uint16_t *buf, int n)
+{
+    const char *t = w && getenv("TAGTOOL_FOREGROUND") ? strchr(getenv("TAGTOOL_FOREGROUND"), ':') : NULL;
+    int i = 0;
+    for (; t && t[1] && i < n - 1; t++) buf[i++] = (uint8_t)t[1];
+    if (n > 0) buf[i] = 0;
+    return i;
+}
 
 /* advapi32 */
 int OpenProcessToken(HANDLE p, DWORD access, HANDLE *tok) { *tok = TOKEN; return 1; }
