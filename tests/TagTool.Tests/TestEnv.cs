@@ -18,6 +18,9 @@ namespace TagTool.Tests
         static TestEnv()
         {
             Directory.CreateDirectory(Root);
+            // Device and output workers, and the tests' own local servers, hold pool threads for long;
+            // Mono adds threads slowly, which starved later tests in a full run.
+            System.Threading.ThreadPool.SetMinThreads(64, 64);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Root);
             string home = Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
             Directory.CreateDirectory(Path.Combine(home, ".mono/registry/CurrentUser/software/microsoft/windows/currentversion/run"));
