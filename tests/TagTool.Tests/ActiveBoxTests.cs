@@ -120,7 +120,8 @@ namespace TagTool.Tests
         {
             TestEnv.Field<TabControl>(form, "tctTabs").SelectedTab = TestEnv.Field<TabPage>(form, "tpgDevices");
             TestEnv.Field<FastObjectListView>(form, "olvDevices").SelectObject(device);
-            WaitFor(() => TestEnv.Field<Label>(form, "lblDeviceName").Text == device.Name);
+            WaitFor(() => TestEnv.Field<Label>(form, "lblDeviceName").Text == device.Name
+                          && TestEnv.Field<PropertyListView>(form, "plvDeviceDetails").Properties != null);
         }
 
         static void DeviceChanged(frmMain form)
@@ -169,7 +170,7 @@ namespace TagTool.Tests
                 Assert.Contains("<< EPOCHREFSET;", box.Log);
 
                 Select(form, device);
-                Assert.Contains(TestEnv.Field<PropertyListView>(form, "plvDeviceDetails").Properties, p => p.Name == "BatteryPercentage" && Equals(p.Value, 85));
+                WaitFor(() => TestEnv.Field<PropertyListView>(form, "plvDeviceDetails").Properties.Any(p => p.Name == "BatteryPercentage" && Equals(p.Value, 85)));
                 TestEnv.Field<ToolStripButton>(form, "tsbDeviceConnect").PerformClick();
                 Assert.False(TestEnv.Field<ToolStripButton>(form, "tsbReaderAutoConnect").Checked);
                 WaitFor(() => device.State == Device.DeviceState.Disconnected);
