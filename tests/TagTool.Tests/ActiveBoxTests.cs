@@ -146,6 +146,8 @@ namespace TagTool.Tests
                 box.Unplug();
                 Assert.DoesNotContain("COM5", File.ReadAllText(Environment.GetEnvironmentVariable("TAGTOOL_PNP_FILE")));
                 DeviceChanged(form);
+                for (int i = 0; i < 3 && !Pump(() => device.State == Device.DeviceState.NotPresent, 8); i++)
+                    DeviceChanged(form);
                 WaitFor(() => device.State == Device.DeviceState.NotPresent);
 
                 TestEnv.Field<ToolStripButton>(form, "tsbDevicesClear").PerformClick();
@@ -349,9 +351,13 @@ namespace TagTool.Tests
                 WaitFor(() => status.Text == "Connected to USB Timing Box." && devices.Text == "Devices: 1" && trayActive());
                 Assert.NotNull(TestEnv.Field<NotifyIcon>(form, "ntiNotify").Icon);
 
+                Func<bool> waiting = () => status.Text == "Waiting for a tag reader device to connect..." && devices.Text == "Devices: 0" && !trayActive();
                 box.Unplug();
                 DeviceChanged(form);
-                WaitFor(() => status.Text == "Waiting for a tag reader device to connect..." && devices.Text == "Devices: 0" && !trayActive());
+                // A device check already running when the message comes does not see the removal; Windows sends several.
+                for (int i = 0; i < 3 && !Pump(waiting, 8); i++)
+                    DeviceChanged(form);
+                WaitFor(waiting);
             });
         }
     }
