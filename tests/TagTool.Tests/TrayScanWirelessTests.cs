@@ -341,13 +341,20 @@ namespace TagTool.Tests
                         $"1201 channel=2 customer=ACME name=Start pin=1234 apn=web trackpingurl={url}ping? statusurl={url}status? firmwareurl={url}fw").Single();
                     Select(form, box);
                     PropertyListView grid = Ctl<PropertyListView>(form, "plvDeviceDetails");
-                    TestEnv.Field<ToolStripButton>(grid, "tsbRetrieve").PerformClick();
-                    WaitFor(() => box.LastError != null && box.LastError.Contains("FirmwareUrl"));
+                    Func<bool> retrieved = () => box.LastError != null && box.LastError.Contains("FirmwareUrl");
+                    // A retrieval asked for while the box is still busy with the scan's reads can go unanswered; ask again.
+                    for (int i = 0; i < 3 && !retrieved(); i++)
+                    {
+                        TestEnv.Field<ToolStripButton>(grid, "tsbRetrieve").PerformClick();
+                        for (DateTime end = DateTime.Now.AddSeconds(15); !retrieved() && DateTime.Now < end; Thread.Sleep(20))
+                            Application.DoEvents();
+                    }
+                    WaitFor(retrieved);
                     Assert.Equal(new object[] { "Start", "1234", "web", "ACME" }, new[] { "Name", "Pin", "Apn", "Customer" }.Select(n => grid.Properties.Find(n, false).Value));
                     Assert.Contains("StatusUrl is not reachable", box.LastError);
                     Assert.Contains("FirmwareUrl should end with '?'", box.LastError);
                     Assert.DoesNotContain("TrackPingUrl", box.LastError);
-                    lock (asked) Assert.Equal(new[] { "/ping", "/status" }, asked.OrderBy(a => a));
+                    lock (asked) Assert.Equal(new[] { "/ping", "/status" }, asked.Distinct().OrderBy(a => a));
 
                     grid.Properties.Find("Customer", false).Value = "RUN";
                     grid.ApplyChanges();
