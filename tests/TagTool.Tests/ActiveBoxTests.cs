@@ -89,21 +89,9 @@ namespace TagTool.Tests
             }
         }
 
-        /// <summary>Pumps the window's messages (its timers drive the Manager) until the condition holds.</summary>
-        static bool Pump(Func<bool> condition, double seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            return condition();
-        }
-
         static void WaitFor(Func<bool> condition, int seconds = 20, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
-            Assert.True(Pump(condition, seconds), "ActiveBoxTests.cs line " + line);
+            Assert.True(TestEnv.Pump(condition, seconds), "ActiveBoxTests.cs line " + line);
         }
 
         static DeviceReaderActiveAscii BoxOf(Manager manager) => manager.Devices.OfType<DeviceReaderActiveAscii>().SingleOrDefault();
@@ -146,7 +134,7 @@ namespace TagTool.Tests
                 box.Unplug();
                 Assert.DoesNotContain("COM5", File.ReadAllText(Environment.GetEnvironmentVariable("TAGTOOL_PNP_FILE")));
                 DeviceChanged(form);
-                for (int i = 0; i < 3 && !Pump(() => device.State == Device.DeviceState.NotPresent, 8); i++)
+                for (int i = 0; i < 3 && !TestEnv.Pump(() => device.State == Device.DeviceState.NotPresent, 8); i++)
                     DeviceChanged(form);
                 WaitFor(() => device.State == Device.DeviceState.NotPresent);
 
@@ -177,7 +165,7 @@ namespace TagTool.Tests
                 Assert.False(TestEnv.Field<ToolStripButton>(form, "tsbReaderAutoConnect").Checked);
                 WaitFor(() => device.State == Device.DeviceState.Disconnected);
                 int polls = box.Count("<< PASSINGINFOGET");
-                Pump(() => false, 3);
+                TestEnv.Pump(() => false, 3);
                 Assert.Equal(polls, box.Count("<< PASSINGINFOGET"));
             }, box => holder.Open());
         }
@@ -355,7 +343,7 @@ namespace TagTool.Tests
                 box.Unplug();
                 DeviceChanged(form);
                 // A device check already running when the message comes does not see the removal; Windows sends several.
-                for (int i = 0; i < 3 && !Pump(waiting, 8); i++)
+                for (int i = 0; i < 3 && !TestEnv.Pump(waiting, 8); i++)
                     DeviceChanged(form);
                 WaitFor(waiting);
             });

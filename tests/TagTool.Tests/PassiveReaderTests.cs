@@ -68,18 +68,7 @@ namespace TagTool.Tests
             }
         }
 
-        static bool Pump(Func<bool> condition, double seconds)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                System.Threading.Thread.Sleep(20);
-            }
-            return condition();
-        }
-
-        static void WaitFor(Func<bool> condition, int seconds = 20, [CallerLineNumber] int line = 0) => Assert.True(Pump(condition, seconds), "PassiveReaderTests.cs line " + line);
+        static void WaitFor(Func<bool> condition, int seconds = 20, [CallerLineNumber] int line = 0) => Assert.True(TestEnv.Pump(condition, seconds), "PassiveReaderTests.cs line " + line);
 
         static T Connected<T>(Manager manager, string port, [CallerLineNumber] int line = 0) where T : DeviceReader
         {
@@ -133,7 +122,7 @@ namespace TagTool.Tests
             {
                 DeviceReaderPassiveHTWR01 htwr01 = Connected<DeviceReaderPassiveHTWR01>(manager, "COM3");
                 DeviceReaderPassiveRD200 rd200 = Connected<DeviceReaderPassiveRD200>(manager, "HID1");
-                Pump(() => false, 1);
+                TestEnv.Pump(() => false, 1);
                 Assert.Empty(manager.Detections);
                 Assert.DoesNotContain("GreenLightOnLong", readers.Log);
 

@@ -52,6 +52,18 @@ namespace TagTool.Tests
             return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
         }
 
+        /// <summary>Pumps the window's messages (its timers drive the Manager) until the condition holds.</summary>
+        public static bool Pump(Func<bool> condition, double seconds)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return condition();
+        }
+
         /// <summary>
         /// Runs the action while every message box that opens is answered; returns their texts.
         /// </summary>
