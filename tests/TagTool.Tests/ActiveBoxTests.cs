@@ -86,6 +86,7 @@ namespace TagTool.Tests
                 }
                 if (!box.Process.HasExited)
                     box.Process.Kill();
+                Environment.SetEnvironmentVariable("TAGTOOL_PNP_FILE", null);
             }
         }
 

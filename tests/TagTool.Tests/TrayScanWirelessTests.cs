@@ -54,6 +54,7 @@ namespace TagTool.Tests
             finally
             {
                 stands.Where(s => s.Process != null && !s.Process.HasExited).ToList().ForEach(s => s.Process.Kill());
+                Environment.SetEnvironmentVariable("TAGTOOL_PNP_FILE", null);
             }
         }
 
