@@ -77,13 +77,8 @@ namespace TagTool.Tests
             }
             finally
             {
-                manager?.StopAll();
                 if (form != null)
-                {
-                    Application.ThreadException -= (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(
-                        typeof(System.Threading.ThreadExceptionEventHandler), form, "Application_ThreadException");
-                    form.Dispose();
-                }
+                    TestEnv.Close(manager, form);
                 if (!box.Process.HasExited)
                     box.Process.Kill();
                 Environment.SetEnvironmentVariable("TAGTOOL_PNP_FILE", null);

@@ -33,11 +33,9 @@ namespace TagTool.Tests
 
         public void Dispose()
         {
-            m_Manager.StopAll();
+            TestEnv.Close(m_Manager, m_Form);
             foreach (string variable in new[] { "TAGTOOL_FOREGROUND", "TAGTOOL_HTWR01_EPCS", "TAGTOOL_HTWR01_PORT" })
                 Environment.SetEnvironmentVariable(variable, null);
-            Application.ThreadException -= (ThreadExceptionEventHandler)Delegate.CreateDelegate(typeof(ThreadExceptionEventHandler), m_Form, "Application_ThreadException");
-            m_Form.Dispose();
         }
 
         T Get<T>(string name) => TestEnv.Field<T>(m_Form, name);
@@ -56,12 +54,7 @@ namespace TagTool.Tests
             return list.Items.Cast<OLVListItem>().Single(i => i.RowObject == model).SubItems[index].Text;
         }
 
-        static void Until(Func<bool> condition)
-        {
-            for (DateTime end = DateTime.Now.AddSeconds(15); !condition() && DateTime.Now < end; Thread.Sleep(10))
-                Application.DoEvents();
-            Assert.True(condition());
-        }
+        static void Until(Func<bool> condition) => Assert.True(TestEnv.Pump(condition, 15));
 
         /// <summary>An HTWR01 on COM7, reading the EPCs in its file; waits out the start-up delay and its balloons.</summary>
         void Plug()

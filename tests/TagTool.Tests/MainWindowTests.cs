@@ -19,11 +19,7 @@ namespace TagTool.Tests
             }
             finally
             {
-                manager.StopAll();
-                // frmMain lives as long as the program; here the next test's window takes over.
-                Application.ThreadException -= (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(
-                    typeof(System.Threading.ThreadExceptionEventHandler), form, "Application_ThreadException");
-                form.Dispose();
+                TestEnv.Close(manager, form);
             }
         }
 

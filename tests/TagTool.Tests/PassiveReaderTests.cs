@@ -59,10 +59,7 @@ namespace TagTool.Tests
             }
             finally
             {
-                manager.StopAll();
-                Application.ThreadException -= (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(
-                    typeof(System.Threading.ThreadExceptionEventHandler), form, "Application_ThreadException");
-                form.Dispose();
+                TestEnv.Close(manager, form);
                 foreach (string variable in Variables)
                     Environment.SetEnvironmentVariable(variable, null);
             }

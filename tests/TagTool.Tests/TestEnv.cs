@@ -65,6 +65,18 @@ namespace TagTool.Tests
         }
 
         /// <summary>
+        /// Ends a test's main window: stops the devices, unhooks its error handler (frmMain lives as long as the
+        /// program; here the next test's window takes over) and disposes it.
+        /// </summary>
+        public static void Close(Manager manager, frmMain form)
+        {
+            manager.StopAll();
+            Application.ThreadException -= (System.Threading.ThreadExceptionEventHandler)Delegate.CreateDelegate(
+                typeof(System.Threading.ThreadExceptionEventHandler), form, "Application_ThreadException");
+            form.Dispose();
+        }
+
+        /// <summary>
         /// Runs the action while every message box that opens is answered; returns their texts.
         /// </summary>
         public static List<string> Answering(DialogResult answer, Action action)

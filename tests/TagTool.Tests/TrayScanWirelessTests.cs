@@ -67,22 +67,13 @@ namespace TagTool.Tests
             }
             finally
             {
-                manager.StopAll();
-                Application.ThreadException -= (ThreadExceptionEventHandler)Delegate.CreateDelegate(
-                    typeof(ThreadExceptionEventHandler), form, "Application_ThreadException");
-                form.Dispose();
+                TestEnv.Close(manager, form);
             }
         }
 
         static void WaitFor(Func<bool> condition, int seconds = 20, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
         {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            Assert.True(condition(), "TrayScanWirelessTests.cs line " + line);
+            Assert.True(TestEnv.Pump(condition, seconds), "TrayScanWirelessTests.cs line " + line);
         }
 
         static T Ctl<T>(frmMain form, string name) => TestEnv.Field<T>(form, name);
@@ -347,8 +338,7 @@ namespace TagTool.Tests
                     for (int i = 0; i < 3 && !retrieved(); i++)
                     {
                         TestEnv.Field<ToolStripButton>(grid, "tsbRetrieve").PerformClick();
-                        for (DateTime end = DateTime.Now.AddSeconds(15); !retrieved() && DateTime.Now < end; Thread.Sleep(20))
-                            Application.DoEvents();
+                        TestEnv.Pump(retrieved, 15);
                     }
                     WaitFor(retrieved);
                     Assert.Equal(new object[] { "Start", "1234", "web", "ACME" }, new[] { "Name", "Pin", "Apn", "Customer" }.Select(n => grid.Properties.Find(n, false).Value));

@@ -30,10 +30,7 @@ namespace TagTool.Tests
             }
             finally
             {
-                manager.StopAll();
-                Application.ThreadException -= (ThreadExceptionEventHandler)Delegate.CreateDelegate(
-                    typeof(ThreadExceptionEventHandler), form, "Application_ThreadException");
-                form.Dispose();
+                TestEnv.Close(manager, form);
             }
         }
 
