@@ -144,6 +144,8 @@ namespace TagTool
         public bool IsTrayScanRunning { get; set; }
         public bool AbortingTrayScan { get; set; }
         public bool IsBarcodeScanRunning { get; set; }
+        // Keyboard emulation is off while the main window is starting or paused (frmMain.IsKeyboardActive).
+        public bool IsKeyboardActive { get; set; }
 
         public List<Detection> ActiveDetections
         {
@@ -885,6 +887,8 @@ namespace TagTool
         {
             foreach(Output o in m_Outputs.ToArray())
             {
+                if (o is OutputKeyboard && !IsKeyboardActive)
+                    continue;
                 o.EnqueueItem(items);
             }
         }

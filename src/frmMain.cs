@@ -728,6 +728,7 @@ namespace TagTool
 
 		private void UpdateStatus()
 		{
+			m_Manager.IsKeyboardActive = IsKeyboardActive;
 			tslStatusKeyboard.Text = "Keyboard " + (IsKeyboardActive ? "active" : "inactive");
 			tslStatusKeyboard.Image = IsKeyboardActive ? Resources.keyboard_active : Resources.keyboard_inactive;
 

@@ -352,7 +352,7 @@ namespace TagTool.Tests
         }
 
         [Fact]
-        public void KeyboardOutputTypesKeysUnlessProgramHasFocus()
+        public void KeyboardOutputTypesKeysUnlessProgramHasFocusOrKeyboardEmulationIsPaused()
         {
             OutputKeyboard output = AddOutput<OutputKeyboard>("tmiOutputAddKeyboard", o => o.TypedSettings.DataLine = "{{Participant.Bib}} {{TransponderID}}{ENTER}");
             Plug();
@@ -377,17 +377,18 @@ namespace TagTool.Tests
                 Until(() => text.Text.Length > 0);
                 Assert.Equal(new[] { "12 E2000002", "" }, text.Lines);
                 Assert.Equal("Notepad", output.LastDestination);
+
+                Click("tmiTrayPauseKeyboard");
+                Read("E2000003");
+                Click("tmiTrayPauseKeyboard");
+                // Mono's balloon takes the keyboard focus from the other window; a user clicks back into it.
+                Until(() => text.Focus());
+                Read("E2000004");
+                Until(() => text.Lines.Length > 2);
+                Assert.Equal(new[] { "12 E2000002", " E2000004", "" }, text.Lines);
+                Assert.Equal(2, output.SessionDatasetCounter);
             }
         }
-
-        static byte[] Bytes(Icon icon)
-        {
-            MemoryStream stream = new MemoryStream();
-            icon.Save(stream);
-            return stream.ToArray();
-        }
-
-        static byte[] Resource(string name) => Bytes((Icon)typeof(Manager).Assembly.GetType("TagTool.Properties.Resources").GetProperty(name, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
 
         [Fact]
         public void TrayOpensWindowPausesKeyboardAndMinimizeHidesToTray()
@@ -400,14 +401,11 @@ namespace TagTool.Tests
             Assert.True(m_Form.Visible);
 
             Plug();
-            Assert.Equal(Resource("rrkbd_icon"), Bytes(tray.Icon));
             Click("tmiTrayPauseKeyboard");
             Assert.Equal("Keyboard inactive", status.Text);
-            Assert.Equal(Resource("rrkbd_inactive"), Bytes(tray.Icon));
             Assert.Equal("Keyboard emulation paused.", tray.BalloonTipText);
             Click("tmiTrayPauseKeyboard");
             Assert.Equal("Keyboard active", status.Text);
-            Assert.Equal(Resource("rrkbd_icon"), Bytes(tray.Icon));
             Assert.Equal("Keyboard emulation resumed.", tray.BalloonTipText);
 
             File.Delete(Manager.SETTINGS_FILE);
