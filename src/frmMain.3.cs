@@ -42,7 +42,7 @@ namespace TagTool
 				bool hasProgress = m_SelectedDevices.Exists(d => d.StatusProgress != -1);
 				bool presentCanConnect = presentDevices.Exists((d) => d is DeviceReader);
 				bool presentIsConnectable = presentDevices.Exists((d) => d is DeviceReader && d.IsConnected);
-				bool presentCanReset = presentDevices.Exists((d) => (d is DeviceReaderRr || d is DeviceReaderPassiveRD200) && d.IsConnected && d.IsFirmwareSupported);
+				bool presentCanReset = presentDevices.Exists((d) => d is DeviceReaderRr && d.IsConnected && d.IsFirmwareSupported);
 				bool hasWireless = m_SelectedDevices.Exists(d => d is DeviceWireless);
 				// Shutdown is enabled only if at least one selected wireless device is both
 				// present and connected.
@@ -55,7 +55,7 @@ namespace TagTool
 				// soon as any present reader in the selection is connected.
 				tsbDeviceConnect.Text = presentIsConnectable ? "Disconnect" : "Connect";
 				tsbDeviceConnect.Image = presentIsConnectable ? global::TagTool.Properties.Resources.link_break : global::TagTool.Properties.Resources.link;
-				tsbDeviceReset.Visible = canReset || m_SelectedDevices.Exists(d => d is DeviceReaderPassiveRD200);
+				tsbDeviceReset.Visible = canReset;
 				tsbDeviceReset.Enabled = presentCanReset;
 				tsbDeviceShutdown.Visible = hasWireless;
 				tsbDeviceShutdown.Enabled = presentWirelessIsConnected;

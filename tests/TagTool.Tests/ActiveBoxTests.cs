@@ -219,18 +219,34 @@ namespace TagTool.Tests
         }
 
         [Fact]
-        public void J51_ResetAsksSendsResetAndTheBoxReconnects()
+        public void J51_ResetAsksSendsResetToTheBoxAndRebootsAnRd200SelectedWithItBothReconnect()
         {
+            string passiveLog = Path.Combine(TestEnv.Root, "reset-" + Guid.NewGuid().ToString("N") + ".log");
             WithBox("", (box, manager, form) =>
             {
                 DeviceReaderActiveAscii device = Connected(box, manager);
-                Select(form, device);
-                Assert.Contains("reset", Assert.Single(TestEnv.Answering(DialogResult.OK,
-                    () => TestEnv.Field<ToolStripButton>(form, "tsbDeviceReset").PerformClick())));
-                WaitFor(() => box.Log.Contains("<< RESET"));
+                DeviceReaderPassiveRD200 rd200 = null;
+                WaitFor(() => (rd200 = manager.Devices.OfType<DeviceReaderPassiveRD200>().SingleOrDefault(d => d.IsConnected)) != null);
+                TestEnv.Field<TabControl>(form, "tctTabs").SelectedTab = TestEnv.Field<TabPage>(form, "tpgDevices");
+                FastObjectListView devices = TestEnv.Field<FastObjectListView>(form, "olvDevices");
+                WaitFor(() => devices.Items.Count == 2);
+                foreach (ListViewItem item in devices.Items)
+                    item.Selected = true;
+                ToolStripButton reset = TestEnv.Field<ToolStripButton>(form, "tsbDeviceReset");
+                WaitFor(() => reset.Available && reset.Enabled);
+                Assert.Contains("reset", Assert.Single(TestEnv.Answering(DialogResult.OK, () => reset.PerformClick())));
+                WaitFor(() => box.Log.Contains("<< RESET") && File.ReadAllText(passiveLog).Contains("RD200 1: reboot"));
                 Assert.Same(device, Connected(box, manager, 2));
+                WaitFor(() => rd200.State == Device.DeviceState.Connected);
                 Assert.Null(device.LastError);
+                Assert.Null(rd200.LastError);
+            }, box =>
+            {
+                File.AppendAllText(Environment.GetEnvironmentVariable("TAGTOOL_PNP_FILE"), @"USB\VID_0E6A&PID_0350&MI_00\7&2F1A&0&0000|USB Input Device" + "\n");
+                Environment.SetEnvironmentVariable("TAGTOOL_RD200_COUNT", "1");
+                Environment.SetEnvironmentVariable("TAGTOOL_PASSIVE_LOG", passiveLog);
             });
+            Environment.SetEnvironmentVariable("TAGTOOL_PASSIVE_LOG", null);
         }
 
         [Fact]
