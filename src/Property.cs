@@ -37,8 +37,10 @@ namespace TagTool
             get { return m_Value; }
             set
             {
+                // Only a new value is written on commit; with differing values any value is new.
+                if (!IsSame || !Equals(m_Value, value))
+                    IsChanged = true;
                 m_Value = value;
-                IsChanged = true;
             }
         }
 

@@ -78,8 +78,8 @@ namespace BrightIdeasSoftware
             {
                 ComboBox comboBox = new ComboBox();
                 comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
-                foreach (object item in Enum.GetValues(type))
-                    comboBox.Items.Add(item);
+                // Bound to the values, so SelectedValue gives the chosen one.
+                comboBox.DataSource = Enum.GetValues(type);
                 return comboBox;
             }
             TypeCode code = Type.GetTypeCode(type);

@@ -262,5 +262,19 @@ namespace TagTool.Tests
             Participant p5 = Assert.Single(manager.Participants);
             Assert.Equal(new object[] { 5, "EF1" }, new object[] { p5.Bib, p5.TransponderId });
         }
+
+        [Fact]
+        public void GridProperty_MarksOnlyANewValueChanged_ButAnyValueForObjectsThatDiffer()
+        {
+            TrayProjectSettings a = new TrayProjectSettings { TrayScanPower = 50 }, b = new TrayProjectSettings { TrayScanPower = 70 };
+            System.Reflection.PropertyInfo info = typeof(TrayProjectSettings).GetProperty("TrayScanPower");
+            Property one = new Property(info, new SettingsBase[] { a });
+            one.Value = 50;
+            Assert.False(one.IsChanged);
+            Property both = new Property(info, new SettingsBase[] { a, b });
+            both.Value = 50;
+            both.CommitChanges();
+            Assert.Equal(50, b.TrayScanPower);
+        }
     }
 }
