@@ -207,6 +207,7 @@ public class DeviceReaderBarcode : DeviceReader
                     e.Result = 2; // Initializing...
                     m_IsBusy = true;
                     Init();
+                    SetChangedFlag();
                 }
                 catch (Exception ex)
                 {

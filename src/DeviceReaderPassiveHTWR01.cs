@@ -125,6 +125,7 @@ public class DeviceReaderPassiveHTWR01 : DeviceReaderPassive
 
             Init();
             m_IsConnected = true;
+            SetChangedFlag();
 
             while (!m_Worker.CancellationPending)
             {
