@@ -20,9 +20,7 @@ namespace BrightIdeasSoftware
         public enum CellEditActivateMode
         {
             None,
-            SingleClick,
-            DoubleClick,
-            F2Only
+            SingleClick
         }
 
         private const int STATE_MAGIC = 0x4F4C5653;
@@ -466,7 +464,7 @@ namespace BrightIdeasSoftware
                 AllColumns[i].Width = values[3 * i + 1];
                 AllColumns[i].m_LastDisplayIndex = values[3 * i + 2];
             }
-            PrimarySortColumn = (sortColumn >= 0 && sortColumn < AllColumns.Count) ? AllColumns[sortColumn] : PrimarySortColumn;
+            PrimarySortColumn = (sortColumn >= 0 && sortColumn < AllColumns.Count) ? AllColumns[sortColumn] : null;
             m_SortOrder = sortOrder;
             RebuildColumns(true);
             return true;
@@ -596,23 +594,6 @@ namespace BrightIdeasSoftware
             FinishCellEdit();
         }
 
-        protected override void OnMouseDoubleClick(MouseEventArgs e)
-        {
-            base.OnMouseDoubleClick(e);
-            if (CellEditActivation == CellEditActivateMode.DoubleClick)
-                StartCellEditAt(e.Location);
-        }
-
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            if (e.KeyCode != Keys.F2 || CellEditActivation == CellEditActivateMode.None || SelectedItem == null)
-                return;
-            int index = Columns.Cast<OLVColumn>().ToList().FindIndex(c => c.IsEditable);
-            if (index >= 0)
-                StartCellEdit(SelectedItem, index);
-        }
-
         private void StartCellEditAt(Point point)
         {
             OLVListItem item = HitTest(point).Item as OLVListItem;
@@ -667,6 +648,10 @@ namespace BrightIdeasSoftware
         {
             object value;
             PropertyInfo property = control.GetType().GetProperty("Value");
+            // Mono's number box misses the first typed text after its text was set to the one it showed (0);
+            // validating takes the typed text in.
+            if (control is NumericUpDown)
+                typeof(UpDownBase).GetMethod("ValidateEditText", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, null);
             if (control is CheckBox)
                 value = ((CheckBox)control).Checked;
             else if (control is ComboBox)

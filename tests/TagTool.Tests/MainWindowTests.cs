@@ -88,15 +88,18 @@ namespace TagTool.Tests
         }
 
         [Fact]
-        public void ResetListLayoutsRestoresDesignerColumns()
+        public void ResetListLayoutsRestoresDesignerColumnsAndUndoesASort()
         {
             WithMainWindow((manager, form) =>
             {
                 FastObjectListView list = TestEnv.Field<FastObjectListView>(form, "olvDetections");
                 int width = list.Columns[0].Width;
                 list.Columns[0].Width = width + 77;
+                TestEnv.Call(list, "OnColumnClick", new ColumnClickEventArgs(1));
+                Assert.NotNull(list.PrimarySortColumn);
                 TestEnv.Field<ToolStripMenuItem>(form, "tmiHelpResetListLayouts").PerformClick();
                 Assert.Equal(width, list.Columns[0].Width);
+                Assert.Null(list.PrimarySortColumn);
             });
         }
     }

@@ -159,10 +159,18 @@ namespace TagTool.Tests
                 {
                     editable = new[] { "plvData", "plvSettings" }.Select(g => Ctl<PropertyListView>(dlg, g).Editable).ToArray();
                     Set(dlg, "plvSettings", "TrayScanPower", 55);
+                    // A digit typed into the number editor of a cell holding 0.
+                    PropertyListView grid = Ctl<PropertyListView>(dlg, "plvSettings");
+                    ObjectListView rows = Ctl<ObjectListView>(grid, "olvProperties");
+                    rows.StartCellEdit(rows.Items.Cast<OLVListItem>().Single(i => ((Property)i.RowObject).Name == "TrayScanRepetitions"),
+                        rows.Columns.IndexOf(Ctl<OLVColumn>(grid, "olcPropertiesValue")));
+                    rows.Controls.OfType<NumericUpDown>().Single().Controls.OfType<TextBox>().Single().Text = "3";
+                    rows.FinishCellEdit();
                     Press(dlg, "OK");
                 });
                 Assert.Equal(new[] { false, true }, editable);
                 Assert.Equal(55, manager.Project.Settings.TrayScanPower);
+                Assert.Equal(3, manager.Project.Settings.TrayScanRepetitions);
                 Assert.NotSame(before, Preview(form));
 
                 Dialog<frmTrayProject>(form, "tsbTraysEditProject", dlg => { Set(dlg, "plvSettings", "TrayScanPower", 70); Press(dlg, "Cancel"); });
