@@ -7,7 +7,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 if ! command -v mono >/dev/null || ! command -v xvfb-run >/dev/null; then
     apt-get update -qq
-    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel xvfb xauth libgdiplus gcc socat >/dev/null
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq mono-devel xvfb xauth libgdiplus gcc >/dev/null
 fi
 dotnet build src/TagTool.csproj -v q -nologo
 # The stand-in printer (README), when CUPS is installed: queue TagToolFile writes each job to a PostScript file.
