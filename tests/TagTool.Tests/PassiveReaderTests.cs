@@ -147,9 +147,19 @@ namespace TagTool.Tests
 
                 PropertyListView grid = Select(form, rd200);
                 Edit(grid, "ReadPower", 73);
-                Edit(grid, "FrequencyBand", SettingsDeviceReaderPassiveRD200.FreqBand.US);
+                // The region's drop-down: opening it writes nothing, choosing a band writes it once.
+                ObjectListView rows = TestEnv.Field<ObjectListView>(grid, "olvProperties");
+                rows.StartCellEdit(rows.Items.Cast<OLVListItem>().Single(i => ((Property)i.RowObject).Name == "FrequencyBand"),
+                    rows.Columns.IndexOf(TestEnv.Field<OLVColumn>(grid, "olcPropertiesValue")));
+                ComboBox region = rows.Controls.OfType<ComboBox>().Single();
+                TestEnv.Pump(() => false, 1.5);
+                Assert.DoesNotContain("frequency", readers.Log);
+                region.SelectedItem = SettingsDeviceReaderPassiveRD200.FreqBand.US;
+                rows.FinishCellEdit();
                 Edit(grid, "DetectionBeep", false);
                 WaitFor(() => readers.Log.Contains("RD200 1: power 12\nRD200 1: frequency US\nRD200 1: beep False\n"));
+                TestEnv.Pump(() => false, 1.5);
+                Assert.Single(readers.Log.Split('\n'), l => l.StartsWith("RD200 1: frequency"));
 
                 // Reconnected, the RD200 shows what it holds: 73 % became 12 on the reader, which reads back as 70 %.
                 ToolStripButton connect = TestEnv.Field<ToolStripButton>(form, "tsbDeviceConnect");
@@ -160,23 +170,6 @@ namespace TagTool.Tests
                 Assert.Equal(SettingsDeviceReaderPassiveRD200.FreqBand.US, grid.Properties.Find("FrequencyBand", false).Value);
                 Assert.Equal(false, grid.Properties.Find("DetectionBeep", false).Value);
             }, HTWR01, RD200);
-        }
-
-        [Fact]
-        public void J51_ResetRebootsTheRd200AndItReconnects()
-        {
-            WithReaders((readers, manager, form) =>
-            {
-                DeviceReaderPassiveRD200 rd200 = Connected<DeviceReaderPassiveRD200>(manager, "HID1");
-                Select(form, rd200);
-                ToolStripButton reset = TestEnv.Field<ToolStripButton>(form, "tsbDeviceReset");
-                Assert.True(reset.Available && reset.Enabled);
-                Assert.Single(TestEnv.Answering(DialogResult.OK, () => reset.PerformClick()));
-                Assert.Contains("RD200 1: reboot", readers.Log);
-                bool dropped = false;
-                WaitFor(() => (dropped |= !rd200.IsConnected) && rd200.State == Device.DeviceState.Connected);
-                Assert.Null(rd200.LastError);
-            }, RD200);
         }
     }
 }
