@@ -236,7 +236,7 @@ namespace TagTool.Tests
             ObjectListView rows = TestEnv.Field<ObjectListView>(grid, "olvProperties");
             Func<OLVListItem> row = () => rows.Items.Cast<OLVListItem>().SingleOrDefault(i => ((Property)i.RowObject).Name == property);
             Until(() => row() != null);
-            rows.StartCellEdit(row(), rows.Columns.IndexOf(TestEnv.Field<OLVColumn>(grid, "olcPropertiesValue")));
+            TestEnv.EditCell(grid, property);
             edit(rows.Controls.Cast<Control>().Single());
             rows.FinishCellEdit();
         }

@@ -148,9 +148,7 @@ namespace TagTool.Tests
                 PropertyListView grid = Select(form, rd200);
                 Edit(grid, "ReadPower", 73);
                 // The region's drop-down: opening it writes nothing, choosing a band writes it once.
-                ObjectListView rows = TestEnv.Field<ObjectListView>(grid, "olvProperties");
-                rows.StartCellEdit(rows.Items.Cast<OLVListItem>().Single(i => ((Property)i.RowObject).Name == "FrequencyBand"),
-                    rows.Columns.IndexOf(TestEnv.Field<OLVColumn>(grid, "olcPropertiesValue")));
+                ObjectListView rows = TestEnv.EditCell(grid, "FrequencyBand");
                 ComboBox region = rows.Controls.OfType<ComboBox>().Single();
                 TestEnv.Pump(() => false, 1.5);
                 Assert.DoesNotContain("frequency", readers.Log);

@@ -52,6 +52,15 @@ namespace TagTool.Tests
             return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
         }
 
+        /// <summary>Opens the grid's editor on the property's value cell; returns the list holding it (its FinishCellEdit ends the edit).</summary>
+        public static BrightIdeasSoftware.ObjectListView EditCell(PropertyListView grid, string property)
+        {
+            BrightIdeasSoftware.ObjectListView rows = Field<BrightIdeasSoftware.ObjectListView>(grid, "olvProperties");
+            rows.StartCellEdit(rows.Items.Cast<BrightIdeasSoftware.OLVListItem>().Single(i => ((Property)i.RowObject).Name == property),
+                rows.Columns.IndexOf(Field<BrightIdeasSoftware.OLVColumn>(grid, "olcPropertiesValue")));
+            return rows;
+        }
+
         /// <summary>Pumps the window's messages (its timers drive the Manager) until the condition holds.</summary>
         public static bool Pump(Func<bool> condition, double seconds)
         {

@@ -160,10 +160,7 @@ namespace TagTool.Tests
                     editable = new[] { "plvData", "plvSettings" }.Select(g => Ctl<PropertyListView>(dlg, g).Editable).ToArray();
                     Set(dlg, "plvSettings", "TrayScanPower", 55);
                     // A digit typed into the number editor of a cell holding 0.
-                    PropertyListView grid = Ctl<PropertyListView>(dlg, "plvSettings");
-                    ObjectListView rows = Ctl<ObjectListView>(grid, "olvProperties");
-                    rows.StartCellEdit(rows.Items.Cast<OLVListItem>().Single(i => ((Property)i.RowObject).Name == "TrayScanRepetitions"),
-                        rows.Columns.IndexOf(Ctl<OLVColumn>(grid, "olcPropertiesValue")));
+                    ObjectListView rows = TestEnv.EditCell(Ctl<PropertyListView>(dlg, "plvSettings"), "TrayScanRepetitions");
                     rows.Controls.OfType<NumericUpDown>().Single().Controls.OfType<TextBox>().Single().Text = "3";
                     rows.FinishCellEdit();
                     Press(dlg, "OK");
