@@ -73,11 +73,18 @@ namespace TagTool.Tests
         {
             if (m_Manager.ConnectedReaders.Count == 0)
                 Plug();
-            File.WriteAllLines(Epcs, epcs);
+            InRange(epcs);
             Until(() => epcs.All(id => m_Manager.Tags.Find(id) != null && m_Manager.Tags.Find(id).IsFromReader));
-            File.WriteAllText(Epcs, "");
+            InRange();
             DateTime done = DateTime.Now.AddMilliseconds(300);
             Until(() => DateTime.Now > done);
+        }
+
+        /// <summary>A whole new EPC file in place of the one the reader may have open (Mono refuses writing to it then).</summary>
+        static void InRange(params string[] epcs)
+        {
+            File.WriteAllLines(Epcs + ".new", epcs);
+            File.Replace(Epcs + ".new", Epcs, null);
         }
 
         /// <summary>Runs the action while each dialog that opens, other than a message box, gets the next answer.</summary>
