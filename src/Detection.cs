@@ -289,7 +289,10 @@ namespace TagTool {
             m_Reader = detection.Reader;
             base.SetChangedFlag();
             // Timestamps in ChildDetections are used to skip detections already merged, so
-            // HitCount is never counted twice for the same read time.
+            // HitCount is never counted twice for the same read time; the first merge adds this
+            // detection's own time.
+            if (ChildDetections.Count == 0)
+                ChildDetections.Add(DetectionTime);
             if (!ChildDetections.Contains(detection.DetectionTime)) {
                 ChildDetections.Add(detection.DetectionTime);
                 HitCount += detection.HitCount;

@@ -383,6 +383,9 @@ namespace TagTool
 				Cmd cmd;
 				lock (CommandQueue)
 				{
+					// The UI thread may have cleared the queue since the count was checked.
+					if (CommandQueue.Count == 0)
+						break;
 					cmd = CommandQueue.Dequeue();
 				}
 				count++;
@@ -428,12 +431,14 @@ namespace TagTool
 		public bool IsCommandInQueue(string cmd)
 		{
 			// Compares exact command text against a snapshot of the queue.
-			return Array.Exists(m_CommandQueue.ToArray(), e => { return (e.Command == cmd); } );
+			lock (CommandQueue)
+				return Array.Exists(m_CommandQueue.ToArray(), e => { return (e.Command == cmd); } );
 		}
 		public bool IsCommandInQueue(Type cmd)
 		{
 			// Matches the exact runtime type only, not subclasses.
-			return Array.Exists(m_CommandQueue.ToArray(), e => { return (e.GetType() == cmd); } );
+			lock (CommandQueue)
+				return Array.Exists(m_CommandQueue.ToArray(), e => { return (e.GetType() == cmd); } );
 		}
 
 		protected virtual void Throw(string message, string details = null, Exception innerException = null)

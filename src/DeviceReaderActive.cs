@@ -730,7 +730,8 @@ namespace TagTool
                         }
                     }
 
-                    SetStatus("Wireless scan finished!", -1);
+                    if (c == CHANNEL_MAX)
+                        SetStatus("Wireless scan finished!", -1);
                 }
             }
             catch (Exception ex)

@@ -123,8 +123,8 @@ public class DeviceReaderActiveAscii : DeviceReaderActive
         {
             SetStatus("Receiving passings...", -1);
             var offset = 0;
-            // The loop ends when a fetch returns nothing; m_LastPassingId is not advanced here, so
-            // an empty reply is the exit.
+            // CmdPassingGet advances m_LastPassingId past each passing it fetches; the loop also
+            // ends when a fetch returns nothing.
             while (passingInfo.LastId >= m_LastPassingId)
             {
                 var passings = CmdPassingGet(count, offset);

@@ -384,13 +384,12 @@ namespace TagTool
 
                 if (!ascii)
                 {
-                    // Query box info
+                    // Query box info; the type goes first, since the ID's prefix depends on it.
+                    SetBoxType((BoxTypes)CmdInfoGet(InfoParams.BoxType));
                     SetId(CmdInfoGet(InfoParams.DecoderId));
                     SetVersion(CmdInfoGet(InfoParams.HardwareVersion),
                                CmdInfoGet(InfoParams.FirmwareVersion),
                                CmdInfoGet(InfoParams.BuildRevision));
-
-                    SetBoxType((BoxTypes)CmdInfoGet(InfoParams.BoxType));
                 }
                 else
                 {
@@ -434,6 +433,8 @@ namespace TagTool
                     if (match.Groups["name"].Value.Equals("TRACKBOX", StringComparison.OrdinalIgnoreCase))
                     {
                         SetBoxType(BoxTypes.TrackBox);
+                        if (match.Groups["id"].Success)
+                            SetId(match.Groups["id"].Value);
                         return;
                     }
                 }
@@ -822,7 +823,8 @@ namespace TagTool
             // DEBUG312 echoes are kept out of the console and the log.
             if (!line.StartsWith("DEBUG312", StringComparison.OrdinalIgnoreCase))
             {
-                m_ConsoleOutput.Enqueue(line);
+                lock (m_ConsoleOutput)
+                    m_ConsoleOutput.Enqueue(line);
                 if (!noLogging)
                     Dbg.Log(Dbg.Level.Detail, this, FormatLogLine("<< " + line, m_LastCommandSentTime));
             }
@@ -835,7 +837,8 @@ namespace TagTool
             // Uses ReadLine directly, so it times out after the port's ReadTimeout rather than
             // ReceiveReply's loop.
             string line = m_Port.ReadLine();
-            m_ConsoleOutput.Enqueue(line);
+            lock (m_ConsoleOutput)
+                m_ConsoleOutput.Enqueue(line);
             if (line != "")
                 Throw("Received unexpected reply", line);
             return line;

@@ -99,8 +99,10 @@ namespace TagTool
             Match m = m_RouteRex.Match(reply);
             if (m.Success == false)
                 return int.MinValue;
-            // The dbm group is optional in the pattern; a match without it makes int.Parse throw.
-            // A present value is negated, so "65dBm" becomes -65.
+            // The dbm group is optional in the pattern; a match without it gives no reading. A
+            // present value is negated, so "65dBm" becomes -65.
+            if (m.Groups["dbm"].Success == false)
+                return int.MinValue;
             return -int.Parse(m.Groups["dbm"].Value);
         }
         
@@ -120,9 +122,10 @@ namespace TagTool
         {
             if (reply == null)
                 return null;
-            // The match result is not checked here, so a line that does not fit the route pattern
-            // makes int.Parse throw instead of returning null.
+            // A line that does not fit the route pattern is no reply.
             Match m = m_RouteRex.Match(reply);
+            if (m.Success == false)
+                return null;
             int addr = int.Parse(m.Groups["address"].Value);
             // Only the first reply that creates the device may take over its address; later
             // replies must come from the same address or are rejected.
@@ -136,8 +139,9 @@ namespace TagTool
             TypedSettings.Channel = int.Parse(m.Groups["channel"].Value);
             Settings.MuteChangeEvents = false;
             // LastDbm holds the negated figure, e.g. "-72dBm" stores -72; int.MinValue means no
-            // reading yet.
-            m_LastDbm = -int.Parse(m.Groups["dbm"].Value);
+            // reading yet. A reply without the optional signal strength keeps the last reading.
+            if (m.Groups["dbm"].Success)
+                m_LastDbm = -int.Parse(m.Groups["dbm"].Value);
             return m.Groups["reply"].Value;
         }
 
@@ -253,8 +257,7 @@ namespace TagTool
                     string value = reply.Substring(pos + 1);
 
                     // Values read from the device are written with change events muted so they are
-                    // not sent back as edits; if a parser throws, the catch below runs and muting
-                    // is not turned off.
+                    // not sent back as edits; if a parser throws, the catch below turns muting off.
                     Settings.MuteChangeEvents = true;
                     switch (setting.ToUpper())
                     {
@@ -270,6 +273,7 @@ namespace TagTool
                 }
                 catch
                 {
+                    Settings.MuteChangeEvents = false;
                     SetError("Error parsing reply: " + reply);
                 }
             }

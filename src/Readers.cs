@@ -147,7 +147,7 @@ namespace TagTool
       set
       {
         m_DeviceBoxMode = value;
-        OnPropertyChanged("DevicOperationMode");
+        OnPropertyChanged("DeviceBoxMode");
       }
     }
 
@@ -343,7 +343,7 @@ namespace TagTool
       set
       {
         m_TrayScanPasses = value;
-        OnPropertyChanged("TrayScanPassesMin");
+        OnPropertyChanged("TrayScanPasses");
       }
     }
 
@@ -1141,16 +1141,15 @@ namespace TagTool
       // checkking an URL port
       public void Check(int timeout = 1000)
       {
-        // send and an URL request
-
-        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
-        request.Timeout = timeout;                                   // timeout anfordern
-        request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
-
         Dbg.Log(Dbg.Level.Detail, this, string.Format("Checking URL {0}", Url));
 
         try
         {
+          // send and an URL request
+          HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
+          request.Timeout = timeout;                                   // timeout anfordern
+          request.AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate;
+
           // request port / check http status
           using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
           {
@@ -1167,6 +1166,7 @@ namespace TagTool
           if (rsp != null)
           {
             StatusCode = rsp.StatusCode;
+            rsp.Close();
           }
           else
           {

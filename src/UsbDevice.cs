@@ -62,7 +62,9 @@ namespace TagTool
 				using (ManagementObjectSearcher searcher = new ManagementObjectSearcher(@"root\CIMV2", queryString, enumerationOptions))
 					queryColletion =  searcher.Get();
 
+				using (queryColletion)
 				foreach (ManagementObject queryObj in queryColletion)
+				using (queryObj)
 				{
 					string devId = queryObj.GetPropertyValue("DeviceID").ToString();
 
@@ -78,7 +80,7 @@ namespace TagTool
 					}
 					else
 					{
-						string name = queryObj.GetPropertyValue("Name").ToString();
+						string name = Convert.ToString(queryObj.GetPropertyValue("Name"));
 
 						string port = null;
 						Match portMatch = portRegEx.Match(name);

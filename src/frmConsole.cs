@@ -126,14 +126,16 @@ namespace TagTool
         try
         {
           lbxData.BeginUpdate();
-          while (m_Reader.ConsoleOutput.Count > 0)
-            AddDataLine(m_Reader.ConsoleOutput.Dequeue());
+          // The reader's worker adds to the queue under the same lock.
+          lock (m_Reader.ConsoleOutput)
+            while (m_Reader.ConsoleOutput.Count > 0)
+              AddDataLine(m_Reader.ConsoleOutput.Dequeue());
           lbxData.EndUpdate();
           // Keeps the newest line in view; if nothing has been added yet this is -1, which clears
           // the selection.
           lbxData.SelectedIndex = lbxData.Items.Count - 1;
         }
-        catch { }
+        catch { lbxData.EndUpdate(); }
       }
     }
 

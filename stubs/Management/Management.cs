@@ -13,7 +13,7 @@ namespace System.Management
         public bool ReturnImmediately { get; set; }
     }
 
-    public class ManagementObject
+    public class ManagementObject : IDisposable
     {
         private readonly Dictionary<string, object> m_Properties;
 
@@ -26,9 +26,13 @@ namespace System.Management
         {
             return m_Properties[propertyName];
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> m_Objects;
 
@@ -40,6 +44,10 @@ namespace System.Management
         public IEnumerator GetEnumerator()
         {
             return m_Objects.GetEnumerator();
+        }
+
+        public void Dispose()
+        {
         }
     }
 

@@ -10,8 +10,9 @@ is listed in the PnP file $TAGTOOL_PNP_FILE (what the WMI stand-in stubs/Managem
     device.py trayscanner [the options of active]    input also: "place ROW COL [ID ...]" (the tags on a place,
                      from 1: 5 rows, 4 columns), "clear", "button" (the box's button: a marker passing ffff, hits ff)
     device.py management [the options of active]     input also: "trackbox ADDR [KEY=VALUE ...]" adds or changes a
-                     track box in radio range (keys: channel, dbm, battery, customer, type, on, firmware and its
-                     settings name, pin, apn, apnuser, apnpass, trackpingurl, statusurl, firmwareurl)
+                     track box in radio range (keys: channel, dbm (empty: replies without it), battery, customer,
+                     type, on, firmware and its settings name, pin, apn, apnuser, apnpass, trackpingurl, statusurl,
+                     firmwareurl)
     device.py barcode [--port COM5] [--serial S] [--firmware F] [--input FILE|-] [--log FILE]
                      input: "code TEXT" (the code in front of it, \t and \n as escapes), "code" (none)
 
@@ -446,7 +447,7 @@ class ManagementBox(ActiveBox):
             if value != "?":
                 box[name.lower()] = value
             reply = "%s=%s" % (name, box.get(name.lower(), ""))
-        self.send("@%d:%d-%ddBm>%s" % (address, channel, abs(int(box["dbm"])), reply))
+        self.send("@%d:%d%s>%s" % (address, channel, "-%ddBm" % abs(int(box["dbm"])) if box["dbm"] else "", reply))
 
     def on_input(self, line):
         words = line.split()

@@ -140,6 +140,16 @@ namespace TagTool.Tests
         }
 
         [Fact]
+        public void J08_ATrackBoxOnUsbGetsTheTrackBoxSerialNumber()
+        {
+            WithBox("--box-type trackbox --serial 321", (box, manager, form) =>
+            {
+                WaitFor(() => BoxOf(manager)?.BoxType == DeviceReaderRr.BoxTypes.TrackBox);
+                Assert.Equal("T-321", BoxOf(manager).Settings.Serialnumber);
+            });
+        }
+
+        [Fact]
         public void J09_J49_BlockedPortThenAutoConnectShowsBoxDataAndDisconnectStopsIt()
         {
             ComPort holder = new ComPort { PortName = "COM5" };

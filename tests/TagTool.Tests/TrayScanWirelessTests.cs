@@ -306,6 +306,15 @@ namespace TagTool.Tests
         }
 
         [Fact]
+        public void J50_AMistypedTrackBoxUrlIsStampedAsCheckedSoItIsNotCheckedAgainAtOnce()
+        {
+            BufferedUrlCheck checker = new BufferedUrlCheck();
+            string mistyped = "http://127.0.0.1:99999/status?";
+            Assert.ThrowsAny<UriFormatException>(() => checker.Check(mistyped));
+            Assert.False(checker.Check(mistyped));
+        }
+
+        [Fact]
         public void J50_J52_RetrieveReadsTheTrackBoxSettingsChecksUrlsApplyWritesAChangeShutdownMakesItAbsent()
         {
             string url = $"http://127.0.0.1:{new Random().Next(20000, 40000)}/";
@@ -351,6 +360,9 @@ namespace TagTool.Tests
                     grid.ApplyChanges();
                     WaitFor(() => dev[0].Log.Contains("<< @1201:2<Customer=RUN\n") && box.TypedSettings.Customer == "RUN");
 
+                    // Replies without the signal strength are read too.
+                    Assert.Equal(int.MinValue, DeviceWireless.GetDbm("@1201:2>SHUTDOWN"));
+                    dev[0].Input("trackbox 1201 dbm=");
                     Click(form, "tsbDeviceShutdown");
                     WaitFor(() => dev[0].Log.Contains("<< @1201:2<SHUTDOWN\n") && !box.IsPresent);
                     WaitFor(() => Ctl<OLVColumn>(form, "olcDevicesState").AspectGetter(box).ToString().StartsWith("NotPresent"));
