@@ -24,7 +24,7 @@ namespace TagTool
       string dataLine = GetData(Settings.DataFormat, dataItem);
 
       // create subfolders if they don't exists
-      if (!Directory.Exists(Path.GetDirectoryName(outputFileName)))
+      if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(outputFileName))))
         Directory.CreateDirectory(Path.GetDirectoryName(outputFileName));
 
       // output data in file

@@ -200,6 +200,15 @@ namespace TagTool.Tests
             file.Process(tag);
             file.Process(tag);
             Assert.Equal(new[] { "|AB12345|", "|AB12345|" }, File.ReadAllLines(Path.Combine(dir, "sub", "bib17.txt")));
+            string cwd = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = dir;
+            try
+            {
+                file.TypedSettings.OutputFileName = "bib{{Participant.Bib}}.txt";
+                file.Process(tag);
+            }
+            finally { Environment.CurrentDirectory = cwd; }
+            Assert.Equal(new[] { "|AB12345|" }, File.ReadAllLines(Path.Combine(dir, "bib17.txt")));
 
             OutputHttp http = new OutputHttp();
             string ip;
