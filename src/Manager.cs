@@ -591,7 +591,7 @@ namespace TagTool
                 foreach(Tag t in sourceTags)
                 {
                     Participant p = null;
-                    // A tag with no participant fails on the Manager assignment below.
+                    // A tag with no participant adds nothing.
                     if (t.Participant != null)
                     {
                         p = Participants.Find(t.Participant.Bib);
@@ -602,7 +602,7 @@ namespace TagTool
                         if (t.Id != null)
                             p.SetTransponderId(t.Id);
                     }
-                    else
+                    else if (t.Participant != null)
                     {
                         // add participant from tag to participant list
                         t.Participant.Manager = this;

@@ -254,6 +254,18 @@ namespace TagTool.Tests
         }
 
         [Fact]
+        public void AddParticipants_TakesTheTagsParticipantsAndSkipsTagsWithoutOne()
+        {
+            Manager manager = NewManager();
+            TagList tags = new TagList(manager) { new TagPassive(manager, "AB12345"), new TagPassive(manager, "CD00001") { Participant = new Participant(manager, "CD00001", 5) } };
+
+            manager.AddParticipants(tags);
+
+            Participant p = Assert.Single(manager.Participants);
+            Assert.Equal(new object[] { 5, "CD00001" }, new object[] { p.Bib, p.TransponderId });
+        }
+
+        [Fact]
         public void ListImport_WithoutHeader_FollowsVisibleGridColumnOrder()
         {
             Manager manager = NewManager();
