@@ -43,6 +43,9 @@ namespace TagTool
 
         protected void RetrieveFileColumnNames()
         {
+            if (m_StartLineIndex >= m_SourceData.Length)
+                return;
+
             string[] titleLine = new string[m_SourceData[m_StartLineIndex].Split(m_ColumnSeperator, StringSplitOptions.None).Length];
             string[] headerLine = null;
 
@@ -58,6 +61,7 @@ namespace TagTool
                     titleLine[columnIndex] += string.Format(" ({0})", new object[] { headerLine[columnIndex].Trim() });
             }
 
+            m_SourceColumnNames = titleLine;
             olvColumns.BuildList();
         }
 
@@ -69,7 +73,7 @@ namespace TagTool
         /// </summary>
         protected void LoadData()
         {
-            if (m_StartLineIndex >= m_SourceData.Length)
+            if (m_SourceData == null || m_StartLineIndex >= m_SourceData.Length)
                 return;
             
             m_TargetData = new string[m_SourceData.Length - m_StartLineIndex][];
@@ -81,7 +85,7 @@ namespace TagTool
                 m_TargetData[targetLineIndex] = new string[m_TargetColumns.Length];
 
                 foreach (FileColumn fileColumn in m_TargetColumns)
-                    m_TargetData[targetLineIndex][fileColumn.TargetIndex] = fileColumn.SourceIndex < sourceLine.Length ? sourceLine[fileColumn.SourceIndex] : "";
+                    m_TargetData[targetLineIndex][fileColumn.TargetIndex] = fileColumn.SourceIndex >= 0 && fileColumn.SourceIndex < sourceLine.Length ? sourceLine[fileColumn.SourceIndex] : "";
             }
 
             olvPreview.SetObjects(m_TargetData);

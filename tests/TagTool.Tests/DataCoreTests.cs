@@ -266,6 +266,35 @@ namespace TagTool.Tests
         }
 
         [Fact]
+        public void FilePreview_NamesColumnsFromTheHeaderAndTakesColumnZeroEditsBeforeAFileAndALineBeyondIt()
+        {
+            string file = Path.Combine(TempDir(), "people.csv");
+            File.WriteAllText(file, "Bib;Transponder ID\r\n17;AB12345\r\n");
+            using (FilePreview preview = new FilePreview())
+            {
+                preview.Show();
+                ObjectListView columns = TestEnv.Field<ObjectListView>(preview, "olvColumns");
+                TestEnv.Call(preview, "LoadProfile", (object)new[] { new FileColumn("Transponder", 1, 0), new FileColumn("Bib", 0, 1) });
+                // column number 0 entered before any file is loaded
+                columns.StartCellEdit((OLVListItem)columns.Items[1], 1);
+                columns.Controls.OfType<NumericUpDown>().Single().Value = 0;
+                columns.FinishCellEdit();
+
+                TestEnv.Field<TextBox>(preview, "tbxFileName").Text = file;
+                TestEnv.Field<ComboBox>(preview, "cbxColumnSeperator").SelectedIndex = 1;
+                TestEnv.Field<NumericUpDown>(preview, "nudFileFirstLine").Value = 2;
+                TestEnv.Field<Button>(preview, "btnFileReload").PerformClick();
+                Assert.Equal(new[] { "Column 1 (Bib)", "Column 2 (Transponder ID)" }, TestEnv.Field<string[]>(preview, "m_SourceColumnNames"));
+                string[][] rows = TestEnv.Field<string[][]>(preview, "m_TargetData");
+                Assert.Equal(new[] { "AB12345", "" }, Assert.Single(rows));
+
+                TestEnv.Field<NumericUpDown>(preview, "nudFileFirstLine").Value = 3;
+                TestEnv.Field<Button>(preview, "btnFileReload").PerformClick();
+                Assert.Same(rows, TestEnv.Field<string[][]>(preview, "m_TargetData"));
+            }
+        }
+
+        [Fact]
         public void ListImport_WithoutHeader_FollowsVisibleGridColumnOrder()
         {
             Manager manager = NewManager();
