@@ -16,13 +16,13 @@ namespace TagTool
     {
       // The class has no constructor that sets Format, so it must be assigned before Parse is
       // called.
-      Regex regExVariables = new Regex(@"{{\s*(\w)+\s*}}");
-      Match matches = regExVariables.Match(Format);
+      Regex regExVariables = new Regex(@"{{\s*(\w+)\s*}}");
+      MatchCollection matches = regExVariables.Matches(Format);
 
       List<string> variables = new List<string>();
-      foreach (Group group in matches.Groups)
+      foreach (Match match in matches)
       {
-        variables.Add(group.Value);
+        variables.Add(match.Groups[1].Value);
       }
       m_Variables = variables.ToArray();
     }
@@ -37,7 +37,7 @@ namespace TagTool
       foreach (string variable in m_Variables)
       {
         Regex regVariable = new Regex(@"({{\s*" + variable + @"\s*}})");
-        regVariable.Replace(regEx, @"(<" + variable + @">[\w .,]*)");
+        regEx = regVariable.Replace(regEx, @"(?<" + variable + @">[\w .,]*)");
       }
       return regEx;
     }

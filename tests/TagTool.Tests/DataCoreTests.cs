@@ -266,6 +266,17 @@ namespace TagTool.Tests
         }
 
         [Fact]
+        public void FileFormat_ParseNamesEachVariableAndGetRegExCapturesThem()
+        {
+            FileFormat format = new FileFormat { Format = "{{Bib}};{{ TagId }}" };
+            format.Parse();
+            Assert.Equal(new[] { "Bib", "TagId" }, format.Variables);
+
+            System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match("17;AB12345", format.GetRegEx());
+            Assert.Equal(new[] { "17", "AB12345" }, new[] { match.Groups["Bib"].Value, match.Groups["TagId"].Value });
+        }
+
+        [Fact]
         public void FilePreview_NamesColumnsFromTheHeaderAndTakesColumnZeroEditsBeforeAFileAndALineBeyondIt()
         {
             string file = Path.Combine(TempDir(), "people.csv");
