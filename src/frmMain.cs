@@ -955,7 +955,7 @@ namespace TagTool
 			if (m_Closing)
 				return true;
 
-			if (MessageBox.Show(this, "You are going to terminate TagTool.\n\nAre you sure?", Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
+			if (ask && MessageBox.Show(this, "You are going to terminate TagTool.\n\nAre you sure?", Application.ProductName, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
 				return false;
 
 			m_Closing = true;

@@ -76,6 +76,19 @@ namespace TagTool.Tests
         }
 
         [Fact]
+        public void WindowsShutdownClosesWithoutAskingAndSaves()
+        {
+            WithMainWindow((manager, form) =>
+            {
+                form.Show();
+                FormClosingEventArgs closing = new FormClosingEventArgs(CloseReason.WindowsShutDown, false);
+                Assert.Empty(TestEnv.Answering(DialogResult.No, () => TestEnv.Call(form, "frmMain_FormClosing", form, closing)));
+                Assert.False(closing.Cancel);
+                Assert.True(File.Exists(Manager.DETECTION_FILE));
+            });
+        }
+
+        [Fact]
         public void ExceptionOnUiThreadShowsErrorBoxAndIsLogged()
         {
             WithMainWindow((manager, form) =>
