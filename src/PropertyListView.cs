@@ -383,8 +383,8 @@ namespace TagTool
 
         private void tsbRetrieve_Click(object sender, EventArgs e)
         {
-            // Retrieve does nothing itself beyond raising ChangesRetrieving for the host to
-            // handle.
+            // ChangesRetrieving lets the host reload the objects; the values are then read again
+            // from them, unless a handler cancels.
             if (m_Properties != null && ChangesRetrieving != null)
             {
                 ChangesEventArgs args = new ChangesEventArgs(m_Properties);
@@ -392,6 +392,7 @@ namespace TagTool
                 if (args.Cancel)
                     return;
             }
+            UpdatePropertyValues();
         }
 
         private void olvProperties_CellEditStarting(object sender, BrightIdeasSoftware.CellEditEventArgs e)

@@ -76,6 +76,18 @@ namespace TagTool.Tests
         }
 
         [Fact]
+        public void RetrieveShowsTheValuesTheHostReloaded()
+        {
+            SettingsGeneral general = new SettingsGeneral { DetectionTimeFormat = "HH:mm:ss" };
+            using (PropertyListView grid = new PropertyListView { SelectedObject = general })
+            {
+                grid.ChangesRetrieving += (s, e) => general.DetectionTimeFormat = "HH:mm";
+                TestEnv.Field<ToolStripButton>(grid, "tsbRetrieve").PerformClick();
+                Assert.Equal("HH:mm", grid.Properties.Find("DetectionTimeFormat", false).Value);
+            }
+        }
+
+        [Fact]
         public void WindowsShutdownClosesWithoutAskingAndSaves()
         {
             WithMainWindow((manager, form) =>
