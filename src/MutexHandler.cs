@@ -48,6 +48,7 @@ namespace TagTool
                 m_HasHandle = m_Mutex.WaitOne(waitTimeout, false);
                 if (m_HasHandle == false)
                 {
+                    m_Mutex.Dispose();
                     throw new TimeoutException("Timeout waiting for exclusive access");
                 }
             }
@@ -69,6 +70,7 @@ namespace TagTool
             {
                 m_Mutex.ReleaseMutex();
             }
+            m_Mutex.Dispose();
         }
     }
 }
