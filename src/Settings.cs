@@ -129,9 +129,9 @@ namespace TagTool
       {
         // The Run key is the source of truth on load; the flag shows whether an entry for this app
         // exists there.
-        Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(AUTOSTART_REGKEY, true);
-        if (General != null)
-          General.RunWithWindows = (key.GetValue(Manager.PATH_APP_NAME) != null);
+        using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(AUTOSTART_REGKEY, true))
+          if (General != null)
+            General.RunWithWindows = (key.GetValue(Manager.PATH_APP_NAME) != null);
       }
       catch (Exception e)
       {
@@ -159,14 +159,15 @@ namespace TagTool
       // Manage autostart
       try
       {
-        Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(AUTOSTART_REGKEY, true);
-
-        // The current executable path is written each time, keeping the entry right if the program
-        // moved.
-        if (General.RunWithWindows)
-          key.SetValue(Manager.PATH_APP_NAME, System.Windows.Forms.Application.ExecutablePath);
-        else if (key.GetValue(Manager.PATH_APP_NAME) != null)
-          key.DeleteValue(Manager.PATH_APP_NAME);
+        using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(AUTOSTART_REGKEY, true))
+        {
+          // The current executable path is written each time, keeping the entry right if the program
+          // moved.
+          if (General.RunWithWindows)
+            key.SetValue(Manager.PATH_APP_NAME, System.Windows.Forms.Application.ExecutablePath);
+          else if (key.GetValue(Manager.PATH_APP_NAME) != null)
+            key.DeleteValue(Manager.PATH_APP_NAME);
+        }
       }
       catch (Exception e)
       {
