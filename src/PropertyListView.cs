@@ -518,13 +518,15 @@ namespace TagTool
             // filter, e.g. "Text files|*.txt".
             if (m_EditProperty.Editor.Type == PropertyEditorType.FileName)
             {
-                OpenFileDialog fileDialog = new OpenFileDialog();
-                fileDialog.Filter = m_EditProperty.Editor.Format;
-                fileDialog.FileName = Convert.ToString(buttonEditor.Value);
-                if (fileDialog.ShowDialog() != DialogResult.OK)
-                    return;
+                using (OpenFileDialog fileDialog = new OpenFileDialog())
+                {
+                    fileDialog.Filter = m_EditProperty.Editor.Format;
+                    fileDialog.FileName = Convert.ToString(buttonEditor.Value);
+                    if (fileDialog.ShowDialog() != DialogResult.OK)
+                        return;
 
-                buttonEditor.Value = fileDialog.FileName;
+                    buttonEditor.Value = fileDialog.FileName;
+                }
             }
         }
 
@@ -814,14 +816,16 @@ namespace TagTool
 
             private void XmlColorEditor_ButtonClicked(object sender, EventArgs e)
             {
-                ColorDialog dialog = new ColorDialog();
-                dialog.Color = (XmlColor)this.Value;
-                if (dialog.ShowDialog() != DialogResult.OK)
-                    return;
+                using (ColorDialog dialog = new ColorDialog())
+                {
+                    dialog.Color = (XmlColor)this.Value;
+                    if (dialog.ShowDialog() != DialogResult.OK)
+                        return;
 
-                // The picked colour is wrapped in a new XmlColor so the editor's value keeps that
-                // type.
-                this.Value = new XmlColor(dialog.Color);
+                    // The picked colour is wrapped in a new XmlColor so the editor's value keeps
+                    // that type.
+                    this.Value = new XmlColor(dialog.Color);
+                }
             }
         }
 
@@ -835,14 +839,16 @@ namespace TagTool
 
             private void FontEditor_ButtonClicked(object sender, EventArgs e)
             {
-                FontDialog dialog = new FontDialog();
-                dialog.Font = this.Value as SerializableFont;
-                if (dialog.ShowDialog() != DialogResult.OK)
-                    return;
+                using (FontDialog dialog = new FontDialog())
+                {
+                    dialog.Font = this.Value as SerializableFont;
+                    if (dialog.ShowDialog() != DialogResult.OK)
+                        return;
 
-                // The chosen font is stored as a new SerializableFont rather than as the dialog's
-                // Font.
-                this.Value = new SerializableFont(dialog.Font);
+                    // The chosen font is stored as a new SerializableFont rather than as the
+                    // dialog's Font.
+                    this.Value = new SerializableFont(dialog.Font);
+                }
             }
         }
 

@@ -359,12 +359,14 @@ namespace TagTool
 
 		private void tmiViewsManageViews_Click(object sender, EventArgs e)
 		{
-			frmViewManager frm = new frmViewManager(m_Manager);
-			frm.Owner = this;
-			if (frm.ShowDialog() != DialogResult.OK) return;
+			using (frmViewManager frm = new frmViewManager(m_Manager))
+			{
+				frm.Owner = this;
+				if (frm.ShowDialog() != DialogResult.OK) return;
 
-			// Views are replaced only if the dialog is confirmed with OK.
-			m_Manager.Settings.Views = frm.Views.ToArray();
+				// Views are replaced only if the dialog is confirmed with OK.
+				m_Manager.Settings.Views = frm.Views.ToArray();
+			}
 			UpdateViewList();
 		}
 
@@ -870,6 +872,7 @@ namespace TagTool
 			if (m_SelectedDevices.Count != 1 || !(m_SelectedDevices[0] is DeviceReaderActiveAscii)) return;
 			frmConsole frm = new frmConsole(m_SelectedDevices[0] as DeviceReaderActiveAscii);
 			frm.ShowDialog();
+			frm.Dispose();
 		}
 
 		private void tsbDeviceAdvanced_Click(object sender, EventArgs e)
