@@ -337,6 +337,8 @@ namespace TagTool
             {
                 if (Error != null)
                     Error.Invoke(this, new ExceptionEventArgs(ex));
+                else
+                    throw;
             }
         }
 
