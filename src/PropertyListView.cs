@@ -27,6 +27,7 @@ namespace TagTool
 
         protected Property m_EditProperty;
         protected Control m_EditControl;
+        protected Font m_BoldFont;
 
         #region Controls
 
@@ -605,7 +606,7 @@ namespace TagTool
                     e.SubItem.ForeColor = PropertyDifferingColor;
 
                 e.SubItem.BackColor = NameColumnBackColor;
-                e.SubItem.Font = new Font(e.SubItem.Font, FontStyle.Bold);
+                e.SubItem.Font = m_BoldFont ?? (m_BoldFont = new Font(e.SubItem.Font, FontStyle.Bold));
             }
             else if (e.Column == olcPropertiesValue)
             {
@@ -634,6 +635,8 @@ namespace TagTool
                 components.Dispose();
             }
             base.Dispose(disposing);
+            if (disposing && m_BoldFont != null)
+                m_BoldFont.Dispose();
         }
 
         private void InitializeComponent()

@@ -197,13 +197,14 @@ namespace TagTool
 		private void olvDevices_FormatCell(object sender, FormatCellEventArgs e)
 		{
 			Device device = e.Model as Device;
-			if (e.ColumnIndex == 0) e.SubItem.Font = new Font(e.SubItem.Font, FontStyle.Bold);
+			if (m_BoldFont == null) m_BoldFont = new Font(e.SubItem.Font, FontStyle.Bold);
+			if (e.ColumnIndex == 0) e.SubItem.Font = m_BoldFont;
 			// The cast is not null-checked, so every model in this list must be a Device.
 			e.Item.ForeColor = (device.State == Device.DeviceState.NotPresent) ? Color.Gray : SystemColors.WindowText;
 			if (device.IsNewerFirmwareAvailable || device.HasWarning)
 			{
 				e.SubItem.BackColor = Color.NavajoWhite;
-				if (e.ColumnIndex == 3 && device.IsNewerFirmwareAvailable) e.SubItem.Font = new Font(e.SubItem.Font, FontStyle.Bold);
+				if (e.ColumnIndex == 3 && device.IsNewerFirmwareAvailable) e.SubItem.Font = m_BoldFont;
 			}
 		}
 

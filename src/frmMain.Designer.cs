@@ -13,6 +13,8 @@ namespace TagTool
                 components.Dispose();
             }
             base.Dispose(disposing);
+            if (disposing && m_BoldFont != null)
+                m_BoldFont.Dispose();
         }
 
         private void InitializeComponent()

@@ -34,6 +34,7 @@ namespace TagTool
 		private bool m_Closing;
 		private bool m_Startup = true;
 		private DateTime m_LastImportantMessage = DateTime.MinValue;
+		private Font m_BoldFont;
 
 		public frmMain(Manager manager)
 		{
