@@ -319,10 +319,10 @@ namespace TagTool
 						{
 							scaleFactor = Height / Convert.ToSingle(img.Height);
 						}
-						if(scaleFactor < 1) scaleFactor = 1; //We don't need to upsize images because we don't know the resolution and hence, don't know if they should appear large on paper
-						// This is the box the image is drawn into, centred in the field. With a
-						// scale factor of at least 1, it is never larger than the field.
-						SizeF sizeScaled = new SizeF(Width / scaleFactor, Height / scaleFactor);
+						if(scaleFactor > 1) scaleFactor = 1; //We don't need to upsize images because we don't know the resolution and hence, don't know if they should appear large on paper
+						// This is the box the image is drawn into, centred in the field. It keeps the
+						// image's aspect ratio and is never larger than the field.
+						SizeF sizeScaled = new SizeF(img.Width * scaleFactor, img.Height * scaleFactor);
 						g.DrawImage(img, new RectangleF(new PointF(rect.Left + (rect.Width - sizeScaled.Width) / 2, rect.Top + (rect.Height - sizeScaled.Height) / 2), sizeScaled));
 					}
 				}

@@ -227,6 +227,39 @@ namespace TagTool.Tests
         }
 
         [Fact]
+        public void PreviewDrawsTheLogoWithItsOwnAspectRatio()
+        {
+            // A 2:1 logo in the default template's 17 x 17 mm tray logo field is drawn 17 x 8.5 mm, centred.
+            string logo = Path.Combine(TestEnv.Root, "logo.png");
+            using (Bitmap b = new Bitmap(200, 100))
+            {
+                using (Graphics g = Graphics.FromImage(b))
+                    g.Clear(Color.Red);
+                b.Save(logo, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            Manager manager = TestEnv.NewManager();
+            try
+            {
+                manager.Project.Settings.LogoImagePath = logo;
+                manager.Participants.Add(new Participant(manager, "", 1));
+                manager.Project.UpdateTrays();
+                Template template = manager.DefaultTrayTemplate;
+                Field f = template.TrayFields.Single(x => x.Name == "Tray Logo");
+                float px = template.DPI / 25.4f;
+                using (Bitmap img = manager.Project.Trays[0].GetImage())
+                {
+                    Func<float, bool> redAt = dy => img.GetPixel((int)((template.TraySize.Width / 2 + f.X) * px),
+                        (int)((template.TraySize.Height / 2 + f.Y + dy) * px)).ToArgb() == Color.Red.ToArgb();
+                    Assert.Equal(new[] { false, true, true, false }, new[] { -6f, -3f, 3f, 6f }.Select(redAt));
+                }
+            }
+            finally
+            {
+                manager.StopAll();
+            }
+        }
+
+        [Fact]
         public void ModeSwitchesAreKeptAndRestoredAtStart()
         {
             WithMainWindow(TestEnv.NewManager(), form =>
