@@ -257,8 +257,10 @@ namespace TagTool
 				RectangleF rect = new RectangleF(origin.X + X - Width / 2, origin.Y + Y - Height / 2, Width, Height);
 				if (drawRectangle)
 				{
-					g.DrawRectangle(new Pen(Color.Magenta, 0.1f), rect.Left, rect.Top, rect.Width - 0.1f, rect.Height - 0.1f);
-					g.DrawString(Name, new Font("Arial", 7), Brushes.Gray, rect);
+					using Pen pen = new Pen(Color.Magenta, 0.1f);
+					using Font font = new Font("Arial", 7);
+					g.DrawRectangle(pen, rect.Left, rect.Top, rect.Width - 0.1f, rect.Height - 0.1f);
+					g.DrawString(Name, font, Brushes.Gray, rect);
 				}
 				// Without a source object only the design rectangle is drawn.
 				if (sourceObject == null) return;
@@ -281,11 +283,14 @@ namespace TagTool
 						// Field sizes are in millimetres; 25.4 converts them to inches and then to
 						// device pixels. Example: 50 mm at 300 dpi gives about 591 px.
 						Size szBmp = new Size(Convert.ToInt32(sz.Width * g.DpiX / 25.4f), Convert.ToInt32(sz.Height * g.DpiY / 25.4f));
-						Bitmap bmp = new Bitmap(szBmp.Width, szBmp.Height, g);
+						using Bitmap bmp = new Bitmap(szBmp.Width, szBmp.Height, g);
 						
 						Graphics gg = Graphics.FromImage(bmp);
 						RectangleF clip = gg.VisibleClipBounds;
-						gg.DrawString(d, Font, new SolidBrush(FontColor), clip, GetStringFormat());
+						using SolidBrush brush = new SolidBrush(FontColor);
+						using StringFormat format = GetStringFormat();
+						using Font font = Font;
+						gg.DrawString(d, font, brush, clip, format);
 						gg.Dispose();
 
 						// The cast depends on TextRotation matching the first four RotateFlipType
@@ -323,7 +328,8 @@ namespace TagTool
 						// This is the box the image is drawn into, centred in the field. It keeps the
 						// image's aspect ratio and is never larger than the field.
 						SizeF sizeScaled = new SizeF(img.Width * scaleFactor, img.Height * scaleFactor);
-						g.DrawImage(img, new RectangleF(new PointF(rect.Left + (rect.Width - sizeScaled.Width) / 2, rect.Top + (rect.Height - sizeScaled.Height) / 2), sizeScaled));
+						using (img)
+							g.DrawImage(img, new RectangleF(new PointF(rect.Left + (rect.Width - sizeScaled.Width) / 2, rect.Top + (rect.Height - sizeScaled.Height) / 2), sizeScaled));
 					}
 				}
 			}
