@@ -134,16 +134,20 @@ namespace TagTool {
 
                     // Converts millimetres to device pixels: 25.4 mm per inch. Example: 34 mm at
                     // 150 dpi is about 201 px.
-                    Bitmap dTemp = new System.Drawing.Bitmap(
+                    using Bitmap dTemp = new System.Drawing.Bitmap(
                         Convert.ToInt32(elementSize.Width * g.DpiX / 25.4f),
                         Convert.ToInt32(elementSize.Height * g.DpiY / 25.4f),
                         g);
 
-                    Graphics gTemp = Graphics.FromImage(dTemp);
+                    using Graphics gTemp = Graphics.FromImage(dTemp);
                     RectangleF bounds = gTemp.VisibleClipBounds;
-                    gTemp.DrawString(data, Font, new SolidBrush(FontColor), bounds, GetStringFormat());
+                    using SolidBrush brush = new SolidBrush(FontColor);
+                    using StringFormat format = GetStringFormat();
+                    using Font font = Font;
+                    gTemp.DrawString(data, font, brush, bounds, format);
                     if(drawRectangle)
-                        gTemp.DrawRectangle(new Pen(Color.Magenta, 1), bounds.Left, bounds.Top, bounds.Width - .5f, bounds.Height - .5f);
+                        using(Pen pen = new Pen(Color.Magenta, 1))
+                            gTemp.DrawRectangle(pen, bounds.Left, bounds.Top, bounds.Width - .5f, bounds.Height - .5f);
 
                     dTemp.RotateFlip((RotateFlipType)Rotation);
                     g.DrawImage(dTemp, r.Location);
@@ -151,7 +155,7 @@ namespace TagTool {
                 else {
                     if(!string.IsNullOrEmpty(data)) {
                         try {
-                            Image image = Image.FromFile(data);
+                            using Image image = Image.FromFile(data);
                             // Fits the image inside the rectangle keeping its aspect ratio and
                             // centres it. Example: a 2:1 image in a 17x17 box is drawn at 17x8.5.
                             float w = Rectangle.Width / Rectangle.Height;
