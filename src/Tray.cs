@@ -387,7 +387,7 @@ namespace TagTool
             RectangleF trayRect = new RectangleF(PointF.Empty, TrayTemplate.TraySize);
             trayRect.Offset(origin);
 
-            Pen pen = new Pen(TrayTemplate.OutlineColor, TrayTemplate.OutlineWidth);
+            using Pen pen = new Pen(TrayTemplate.OutlineColor, TrayTemplate.OutlineWidth);
             Brush brush = Brushes.White;
 
             if (!isPrinting)
@@ -419,7 +419,7 @@ namespace TagTool
                 f.Draw(this, g, trayRect.Location, showRectangles);
             }
 
-            pen = new Pen(TrayTemplate.LineColor, TrayTemplate.LineWidth);
+            using Pen linePen = new Pen(TrayTemplate.LineColor, TrayTemplate.LineWidth);
             foreach (TagPlace place in TagPlaces)
             {
                 RectangleF elementRect = TrayTemplate.GetElementRect(place.RowIndex, place.ColIndex);
@@ -455,25 +455,27 @@ namespace TagTool
                 {
                     if (ScanState == Tray.ScanStates.Successful || ScanState == Tray.ScanStates.Error)
                     {
-                        StringFormat fmt = new StringFormat();
+                        using StringFormat fmt = new StringFormat();
+                        using Font font = new Font("Arial", 8);
                         fmt.Alignment = StringAlignment.Far;
                         fmt.LineAlignment = StringAlignment.Far;
                         g.DrawString(string.Format("{0}: {1} ({2}/{3})",
                                        place.BibNum != null ? place.BibNumber : "--",
                                        place.TransponderId != null ? place.TransponderId : "--",
                                        place.Tags.Count, place.MaxConfidence),
-                            new Font("Arial", 8), Brushes.Black, elementRect, fmt);
+                            font, Brushes.Black, elementRect, fmt);
                     }
                 }
 
                 if (!isPrinting || TrayTemplate.PrintLines)
                 {
-                    g.DrawRectangle(pen, elementRect.Left, elementRect.Top, elementRect.Width, elementRect.Height);
+                    g.DrawRectangle(linePen, elementRect.Left, elementRect.Top, elementRect.Width, elementRect.Height);
                 }
             }
             if (ScanError != null)
             {
-                g.DrawString(ScanError, new Font("Arial", 12, FontStyle.Bold), Brushes.Black, new PointF(10, 10));
+                using Font font = new Font("Arial", 12, FontStyle.Bold);
+                g.DrawString(ScanError, font, Brushes.Black, new PointF(10, 10));
             }
 
             Dbg.Log(Dbg.Level.Detail, this, "Drawing finished");
