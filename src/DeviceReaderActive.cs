@@ -413,7 +413,7 @@ namespace TagTool
                 ProcessCommand(new CmdRrDebug2("WRITECONFIG=1", "config"));
 
                 ClearConsoleOutput();
-                ReceiveReply(false, 500);
+                ReceiveReply(false, RECEIVE_TIMEOUT);
 
                 // Keeps echoing device output until StopWriteConfig clears the flag from another
                 // thread, hence the volatile field.
@@ -421,7 +421,7 @@ namespace TagTool
                 {
                     if (m_Port.BytesToRead > 0)
                     {
-                        ReceiveReply(false, 500);
+                        ReceiveReply(false, RECEIVE_TIMEOUT);
                     }
                     Thread.Sleep(10);
                 }
@@ -1089,7 +1089,7 @@ namespace TagTool
 
                 bool returnCodeEnabled=retCode != 0;
 
-                string reply = ReceiveReply(false, 500);
+                string reply = ReceiveReply(false, RECEIVE_TIMEOUT);
 
                 if (!reply.StartsWith(cmdString, StringComparison.OrdinalIgnoreCase))
                     throw new Exception("Invalid passing info: " + reply);
@@ -1116,7 +1116,7 @@ namespace TagTool
                 // are read and dropped.
                 List<string> lines = new List<string>((int)num);
 
-                while (!String.IsNullOrEmpty(reply = ReceiveReply(false, 500)))
+                while (!String.IsNullOrEmpty(reply = ReceiveReply(false, RECEIVE_TIMEOUT)))
                 {
                     if (num > 0)
                     {

@@ -324,7 +324,7 @@ public class DeviceReaderBarcode : DeviceReader
     /// Keeps retrying ReadTo until a line arrives or the timeout in milliseconds has passed, then
     /// throws TimeoutException.
     /// </summary>
-    protected string ReceiveReply(string end, int timeout = 500)
+    protected string ReceiveReply(string end, int timeout = RECEIVE_TIMEOUT)
     {
         var lineStart = DateTime.Now;
         string receiveLine = null;

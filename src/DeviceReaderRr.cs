@@ -666,8 +666,8 @@ namespace TagTool
             finally
             {
                 m_IsUpdating = false;
-                m_Port.ReadTimeout = 500;
-                m_Port.WriteTimeout = 500;
+                m_Port.ReadTimeout = RECEIVE_TIMEOUT;
+                m_Port.WriteTimeout = TRANSMIT_TIMEOUT;
                 SetStatus(null, -1);
             }
         }
