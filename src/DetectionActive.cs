@@ -193,7 +193,7 @@ namespace TagTool {
                 AntennaRssi = rssiBoth;
                 // The battery byte is in tenths of a volt, so hex 1a (26) becomes 2.6 V.
                 m_BatteryVoltage = new Voltage(batteryVoltage / 10f);
-                m_Temperature = new Temperature((float)temperature);
+                m_Temperature = new Temperature(temperature);
                 // A zero internal detection byte marks a store-mode detection.
                 IsStoreModeDetection = internalDetectionData == 0x00;
                 LoopId = idloop;

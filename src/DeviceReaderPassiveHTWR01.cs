@@ -116,7 +116,7 @@ public class DeviceReaderPassiveHTWR01 : DeviceReaderPassive
             // The COM number is parsed from the port name; it is 0 if parsing fails.
             Utils.ExtractInt(TypedSettings.PortName, out comPort);
 
-            var result = StaticClassReaderB.OpenComPort(comPort, ref comAddress, (byte)5, ref m_PortIdx);
+            var result = StaticClassReaderB.OpenComPort(comPort, ref comAddress, 5, ref m_PortIdx);
             // A port above 9 that fails to open gets a more specific message.
             if (m_PortIdx == -1 && comPort > 9)
                 throw new Exception("Cannot connect. Please use a COM port between COM1 and 9!");
