@@ -88,8 +88,7 @@ namespace TagTool
             Match m = m_RouteRex.Match(reply);
             if (m.Success == false)
                 return -1;
-            int addr = int.Parse(m.Groups["address"].Value);
-            return addr;
+            return int.Parse(m.Groups["address"].Value);
         }
 
         static public int GetDbm(string reply)

@@ -26,8 +26,7 @@ namespace TagTool
         {
             get
             {
-                string addr = "";
-                return Resources.RR_NameShort + addr + " Trackboxes";
+                return Resources.RR_NameShort + " Trackboxes";
             }
         }
 
@@ -229,8 +228,7 @@ namespace TagTool
         protected void GetSetting(string settingName)
         {
             // Each read sends "<name>=?" and expects a reply starting with "<name>=".
-            CmdRrWireless command = new CmdRrWireless(this, settingName + "=?", settingName + "=", true);
-            EnqueueCommand(command);
+            EnqueueCommand(new CmdRrWireless(this, settingName + "=?", settingName + "=", true));
         }
 
         protected override void GetSettings(bool force = false)
