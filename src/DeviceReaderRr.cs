@@ -377,12 +377,12 @@ namespace TagTool
                 m_Port.DiscardOutBuffer();
 
                 // First, try to switch to ASCII mode
-                bool ascii = false;
+                bool asciiFailed = false;
                 // A box that does not accept the ASCII command is probed with SNIFF instead; the
                 // flag means the ASCII switch failed, not that ASCII is in use.
-                try { SetProtocol(Protocol.Ascii); } catch { ascii = true; }
+                try { SetProtocol(Protocol.Ascii); } catch { asciiFailed = true; }
 
-                if (!ascii)
+                if (!asciiFailed)
                 {
                     // Query box info; the type goes first, since the ID's prefix depends on it.
                     SetBoxType((BoxTypes)CmdInfoGet(InfoParams.BoxType));
