@@ -748,9 +748,9 @@ namespace TagTool
 
             string line = command.ToString();
             // Execute expects a CmdRr; NoLogging and WaitForReply are read from it.
-            var cc = command as CmdRr;
+            var rrCommand = command as CmdRr;
 
-            if (!cc.NoLogging && !line.StartsWith("DEBUG312", StringComparison.OrdinalIgnoreCase))
+            if (!rrCommand.NoLogging && !line.StartsWith("DEBUG312", StringComparison.OrdinalIgnoreCase))
                 Dbg.Log(Dbg.Level.Detail, this, FormatLogLine(">> " + line, m_LastReplyReceivedTime));
 
             // The port lock keeps a command and its reply together; a TimeoutException is passed
@@ -761,12 +761,12 @@ namespace TagTool
                 try { m_Port.WriteLine(line); m_LastCommandSentTime = DateTime.Now; } catch (Exception ex) { Throw("Error sending command: " + command, ex.Message); }
 
                 // Read output
-                if (cc.WaitForReply)
+                if (rrCommand.WaitForReply)
                 {
                     try
                     {
-                        string reply = ReceiveReply(cc.NoLogging);
-                        if (!cc.CheckReply(reply)) Throw("Invalid command reply received", reply);
+                        string reply = ReceiveReply(rrCommand.NoLogging);
+                        if (!rrCommand.CheckReply(reply)) Throw("Invalid command reply received", reply);
                         return reply;
                     }
                     catch (TimeoutException) { throw; }
