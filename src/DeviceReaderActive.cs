@@ -1096,36 +1096,36 @@ namespace TagTool
 
                 string[] parts = reply.Split(ASCII_DELIMS);
 
-                uint num = UInt32.Parse(parts[1], System.Globalization.NumberStyles.HexNumber);
+                uint count = UInt32.Parse(parts[1], System.Globalization.NumberStyles.HexNumber);
                 
 
                 // On a nonzero return code the count field is taken as the new start id, so the
                 // next request continues from there.
                 if (returnCodeEnabled)
                 {
-                    m_LastPassingId = num;
+                    m_LastPassingId = count;
 
                     ReceiveEmptyLine(); // receive empty line
 
                     string exMessage = String.Format("PASSINGGET unsuccessful (ERR 0x{0:X2})", retCode);
-                    Dbg.Log(Dbg.Level.Error, this, exMessage + ", continuing with new MinPassingId " + Convert.ToString(num)); // add Text as detail here
+                    Dbg.Log(Dbg.Level.Error, this, exMessage + ", continuing with new MinPassingId " + Convert.ToString(count)); // add Text as detail here
                     throw new UnsuccessfulCommand(exMessage);
                 }
 
                 // Only as many lines as announced are kept; extra lines up to the empty terminator
                 // are read and dropped.
-                List<string> lines = new List<string>((int)num);
+                List<string> lines = new List<string>((int)count);
 
                 while (!String.IsNullOrEmpty(reply = ReceiveReply(false, RECEIVE_TIMEOUT)))
                 {
-                    if (num > 0)
+                    if (count > 0)
                     {
                         lines.Add(reply);
 
                         // Each received passing advances the next id so a following call continues
                         // after it.
                         m_LastPassingId++;
-                        num--;
+                        count--;
 
                         passingCounter++;
                         // Progress is shown only for downloads of more than ten passings.
