@@ -158,13 +158,13 @@ public class DeviceReaderPassiveHTWR01 : DeviceReaderPassive
         {
             byte comAddress = 0;
             byte[] versionInfo = new byte[2];
-            byte[] readerType = new byte[1];
-            byte trType = 0;
+            byte[] trType = new byte[1];
+            byte readerType = 0;
             byte dmaxfre = 0;
             byte dminfre = 0;
             byte powerdBm = 0;
             byte ScanTime = 0;
-            if (StaticClassReaderB.GetReaderInformation(ref comAddress, versionInfo, ref trType, readerType, ref dmaxfre, ref dminfre, ref powerdBm, ref ScanTime, m_PortIdx) != 0)
+            if (StaticClassReaderB.GetReaderInformation(ref comAddress, versionInfo, ref readerType, trType, ref dmaxfre, ref dminfre, ref powerdBm, ref ScanTime, m_PortIdx) != 0)
                 throw new Exception("Error getting reader information");
             var major = Convert.ToInt32(versionInfo[0]);
             var minor = Convert.ToInt32(versionInfo[1]);
