@@ -101,10 +101,10 @@ namespace TagTool
 			this.Settings.LockUpdates = true;
 			try
 			{
-				bool save2 = false;
+				bool unused = false;
 				bool detectionBeep = false;
 				// Only the beep flag is kept; the other four outputs share one throwaway variable.
-				this.m_Reader.GetReadCardMode(ref save2, ref save2, ref detectionBeep, ref save2, ref save2);
+				this.m_Reader.GetReadCardMode(ref unused, ref unused, ref detectionBeep, ref unused, ref unused);
 				this.TypedSettings.DetectionBeep = detectionBeep;
 
 				RD200.FrequencyRange range = this.m_Reader.ISO180006C_GetFrequencyRange();
