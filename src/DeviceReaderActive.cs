@@ -1189,8 +1189,8 @@ namespace TagTool
             {
                 Repetitions = 0;
                 Power = 20;
-                // Ramp-up delay defaults to the wireless scan interval of 500 ms.
-                PowerRampUpTime = WIRELESS_SCANINTERVAL;
+                // Ramp-up delay defaults to 500 ms.
+                PowerRampUpTime = 500;
                 ScanInterval = 100;
                 RowColSwitchDelay = 900;
             }

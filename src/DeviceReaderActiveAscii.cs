@@ -227,12 +227,12 @@ public class DeviceReaderActiveAscii : DeviceReaderActive
 
             CmdConfSet(ConfigParams.TrayScanRepetitions, (byte)Utils.Limit(TrayScanSettings.Repetitions, 10, 0));
             CmdConfSet(ConfigParams.TrayScanPower, (byte)Utils.Limit(TrayScanSettings.Power, 100, 0));
-            // Times are converted to device units of WIRELESS_COMMAND_TIMEOUT / 256 and clamped to
+            // Times are converted to device units of 1000 ms / 256 and clamped to
             // one byte.
-            CmdConfSet(ConfigParams.TrayScanInterval, (byte)Utils.Limit((TrayScanSettings.ScanInterval * 256) / WIRELESS_COMMAND_TIMEOUT, 255, 0));
+            CmdConfSet(ConfigParams.TrayScanInterval, (byte)Utils.Limit((TrayScanSettings.ScanInterval * 256) / 1000, 255, 0));
             // The ramp up time is further divided by 10 so longer ramps fit in the byte.
-            CmdConfSet(ConfigParams.TrayScanRampUpDelay, (byte)Utils.Limit((TrayScanSettings.PowerRampUpTime * 256 / WIRELESS_COMMAND_TIMEOUT) / 10, 255, 0)); // 10: Stretch Factor
-            CmdConfSet(ConfigParams.TrayScanRowToColumnDelay, (byte)Utils.Limit((TrayScanSettings.RowColSwitchDelay * 256 / WIRELESS_COMMAND_TIMEOUT), 255, 0));
+            CmdConfSet(ConfigParams.TrayScanRampUpDelay, (byte)Utils.Limit((TrayScanSettings.PowerRampUpTime * 256 / 1000) / 10, 255, 0)); // 10: Stretch Factor
+            CmdConfSet(ConfigParams.TrayScanRowToColumnDelay, (byte)Utils.Limit((TrayScanSettings.RowColSwitchDelay * 256 / 1000), 255, 0));
 
             TrayScanStart = DateTime.Now;
             TrayAntenna currentAntenna = null;
