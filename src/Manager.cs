@@ -117,9 +117,7 @@ namespace TagTool
         {
             get
             {
-                List<DeviceWireless> list = m_Devices.FindAll(delegate(Device e) { return (e is DeviceWireless); }).ConvertAll(delegate(Device d) { return d as DeviceWireless; });
-
-                return list;
+                return m_Devices.FindAll(delegate(Device e) { return (e is DeviceWireless); }).ConvertAll(delegate(Device d) { return d as DeviceWireless; });
             }
         }
         public DeviceList Devices
