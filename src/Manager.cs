@@ -1157,7 +1157,7 @@ namespace TagTool
             List<UsbDevice> removedUsbDevices = m_UsbDevices.FindAll(delegate(UsbDevice d) { return !usbDevices.Contains(d); });
             // CheckPresence is called on every known reader for its side effect of updating
             // presence against the current USB set; the returned list is not used further here.
-            List<DeviceReader> matchedReaders = unmatchedReaders.FindAll(delegate(DeviceReader r) { return !r.CheckPresence(usbDevices); });
+            List<DeviceReader> absentReaders = unmatchedReaders.FindAll(delegate(DeviceReader r) { return !r.CheckPresence(usbDevices); });
 
             // check new
             foreach (UsbDevice d in usbDevices)
