@@ -45,10 +45,10 @@ namespace TagTool
 			m_Manager = manager;
 		}
 
-		public ParticipantList(ParticipantList chipFile)
-			: this(chipFile.m_Manager)
+		public ParticipantList(ParticipantList participants)
+			: this(participants.m_Manager)
 		{
-			this.AddRange(chipFile);
+			this.AddRange(participants);
 		}
 
 		public void ResetChangedFlags()
