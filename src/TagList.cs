@@ -69,10 +69,10 @@ namespace TagTool
 		/// </summary>
 		public static TagList Load(String filename, Manager manager)
 		{
-			TagList fl = Load(typeof(TagList), filename, KNOWN_TYPES) as TagList;
-			fl.m_Manager = manager;
-			foreach (Tag tag in fl) tag.Manager = manager;
-			return fl;
+			TagList tags = Load(typeof(TagList), filename, KNOWN_TYPES) as TagList;
+			tags.m_Manager = manager;
+			foreach (Tag tag in tags) tag.Manager = manager;
+			return tags;
 		}
 		
 		public void LoadFromFile(string fileName, List<OLVColumn> columns = null, bool clearExisting = true, bool overrideExisting = true)
