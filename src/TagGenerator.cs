@@ -79,11 +79,11 @@ namespace TagTool
 
                 string firstId = dlg.tbxFirstId.Text.Trim();
 
-                int n = firstId.Length;
-                while (n > 0 && char.IsDigit(firstId[n - 1]))
-                    n--;
-                string prefix = firstId.Substring(0, n);
-                string digits = firstId.Substring(n);
+                int prefixLength = firstId.Length;
+                while (prefixLength > 0 && char.IsDigit(firstId[prefixLength - 1]))
+                    prefixLength--;
+                string prefix = firstId.Substring(0, prefixLength);
+                string digits = firstId.Substring(prefixLength);
                 long number = (digits.Length > 0) ? long.Parse(digits) : 0;
                 int bib = (int)dlg.nudFirstBib.Value;
 
