@@ -58,7 +58,7 @@ namespace TagTool
 
                 // A blank header cell leaves the plain "Column N".
                 if (headerLine != null && columnIndex < headerLine.Length && !string.IsNullOrEmpty(headerLine[columnIndex].Trim()))
-                    titleLine[columnIndex] += string.Format(" ({0})", new object[] { headerLine[columnIndex].Trim() });
+                    titleLine[columnIndex] += string.Format(" ({0})", headerLine[columnIndex].Trim());
             }
 
             m_SourceColumnNames = titleLine;
