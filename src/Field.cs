@@ -218,7 +218,7 @@ namespace TagTool
 		{
 			// The casts depend on HAlign and VAlign keeping the same order as StringAlignment:
 			// Near, Center, Far.
-			return new StringFormat { Alignment = (StringAlignment)((int) TextAlign), LineAlignment = (StringAlignment)((int)LineAlign) };
+			return new StringFormat { Alignment = (StringAlignment)TextAlign, LineAlignment = (StringAlignment)LineAlign };
 		}
 		
 		/// <summary>
