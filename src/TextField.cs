@@ -48,13 +48,13 @@ namespace TagTool {
             FontColor = Color.Black;
             SupportedProperties = new List<PropertyList>();
         }
-        public TextField(string data, RectangleF rectangle, TextField.FieldType type = FieldType.Text, DrawingScope visible = DrawingScope.Front) : this() {
+        public TextField(string data, RectangleF rectangle, TextField.FieldType type = FieldType.Text, DrawingScope scope = DrawingScope.Front) : this() {
             Type = type;
             Data = data;
             Rectangle = rectangle;
-            Scope = visible;
+            Scope = scope;
         }
-        public TextField(string data, RectangleF rectangle, TextRotation rotation, Font font, Color fontColor, HAlign textAlign = HAlign.Center, DrawingScope visible = DrawingScope.Front) : this(data, rectangle, FieldType.Text, visible) {
+        public TextField(string data, RectangleF rectangle, TextRotation rotation, Font font, Color fontColor, HAlign textAlign = HAlign.Center, DrawingScope scope = DrawingScope.Front) : this(data, rectangle, FieldType.Text, scope) {
             Rotation = rotation;
             Font = font;
             FontColor = fontColor;
