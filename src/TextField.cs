@@ -158,13 +158,13 @@ namespace TagTool {
                             using Image image = Image.FromFile(data);
                             // Fits the image inside the rectangle keeping its aspect ratio and
                             // centres it. Example: a 2:1 image in a 17x17 box is drawn at 17x8.5.
-                            float w = Rectangle.Width / Rectangle.Height;
-                            float i = Convert.ToSingle(image.Width) / image.Height;
+                            float ratioRect = Rectangle.Width / Rectangle.Height;
+                            float ratioImg = Convert.ToSingle(image.Width) / image.Height;
                             SizeF imgSize = Rectangle.Size;
-                            if(i > w)
-                                imgSize = new SizeF(imgSize.Width, imgSize.Width / i);
+                            if(ratioImg > ratioRect)
+                                imgSize = new SizeF(imgSize.Width, imgSize.Width / ratioImg);
                             else
-                                imgSize = new SizeF(imgSize.Height * i, imgSize.Height);
+                                imgSize = new SizeF(imgSize.Height * ratioImg, imgSize.Height);
                             g.DrawImage(image, new RectangleF(new PointF(r.Left + (r.Width - imgSize.Width)/2, r.Top + (r.Height - imgSize.Height)/2), imgSize));
                         } catch {}
                     }
