@@ -143,19 +143,19 @@ namespace TagTool
         /// </summary>
         public static TrayProject Load(string filename, Manager manager)
         {
-            TrayProject trackProject = Load(typeof(TrayProject), filename, KNOWN_TYPES) as TrayProject;
-            trackProject.Manager = manager;
-            foreach (Tray tray in trackProject.Trays)
+            TrayProject trayProject = Load(typeof(TrayProject), filename, KNOWN_TYPES) as TrayProject;
+            trayProject.Manager = manager;
+            foreach (Tray tray in trayProject.Trays)
             {
                 tray.Manager = manager;
-                tray.Project = trackProject;
+                tray.Project = trayProject;
                 foreach (TagPlace tagPlace in tray.TagPlaces)
                 {
                     tagPlace.SetBibNum(manager.Participants.Find(delegate(Participant b) { return b.ToString() == tagPlace.BibNumber; }));
                     tagPlace.Tag = manager.Tags.Find(tagPlace.TransponderId);
                 }
             }
-            return trackProject;
+            return trayProject;
         }
         private static Type[] KNOWN_TYPES = new Type[] { typeof(Tray)};
    }
