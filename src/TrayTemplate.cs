@@ -87,12 +87,11 @@ namespace TagTool
 			if(vFlip) {
 				row = RowCount - row - 1;
 			}
-			RectangleF ret = new RectangleF(
+			return new RectangleF(
 								TagArea.Left + (TagSize.Width + ColSpacing) * col, 
 								TagArea.Top + (TagSize.Height + RowSpacing) * row, 
 								TagSize.Width, 
 								TagSize.Height);
-			return ret;
 		}
     }
 }
