@@ -382,40 +382,40 @@ namespace TagTool
 
 				olcDeviceId.AspectGetter = delegate (object x)
 			{
-				var y = x as Device;
-				if (y == null || y.Settings == null)
+				var device = x as Device;
+				if (device == null || device.Settings == null)
 				{
 					return "";
 				}
-				return y.Settings.Serialnumber;
+				return device.Settings.Serialnumber;
 
 			};
 
 			olcDevicesFirmware.AspectGetter = delegate (object x)
 				{
-					var y = (x as Device);
-					return x == null ? null : (y.Settings.FirmwareVersion);
+					var device = (x as Device);
+					return x == null ? null : (device.Settings.FirmwareVersion);
 				};
 
 				olcDevicesChannel.AspectGetter = delegate (object x)
 				{
-				var y = (x as DeviceReaderActive);
-				var z = (x as DeviceWireless);
-				if (y == null && z == null)
+				var activeReader = (x as DeviceReaderActive);
+				var wirelessDevice = (x as DeviceWireless);
+				if (activeReader == null && wirelessDevice == null)
 					{
 						return "";
 					}
 				// Exactly one of the two casts is non-null here, since the case where both are
 				// null has already returned.
-				return "#" + Convert.ToString(y != null ? y.TypedSettings.ChannelDisplay : z.TypedSettings.ChannelDisplay);
+				return "#" + Convert.ToString(activeReader != null ? activeReader.TypedSettings.ChannelDisplay : wirelessDevice.TypedSettings.ChannelDisplay);
 			};
 
 				olcDevicesDbm.AspectGetter = delegate (object x)
 				{
-				var y = (x as DeviceWireless);
+				var wirelessDevice = (x as DeviceWireless);
 					// int.MinValue marks "no signal value"; the converter below turns it into an
 					// empty cell, and a numeric value keeps the column sortable.
-					return y != null ? y.LastDbm : int.MinValue;
+					return wirelessDevice != null ? wirelessDevice.LastDbm : int.MinValue;
 				};
 				olcDevicesDbm.AspectToStringConverter = delegate (object x)
 				{
@@ -426,15 +426,15 @@ namespace TagTool
 
 				olcDevicesBattery.AspectGetter = delegate (object x)
 				{
-				var y = (x as DeviceReaderActive);
-				var z = (x as DeviceWireless);
-				if (y == null && z == null)
+				var activeReader = (x as DeviceReaderActive);
+				var wirelessDevice = (x as DeviceWireless);
+				if (activeReader == null && wirelessDevice == null)
 					{
 						// Same int.MinValue marker as the dBm column, shown as an empty cell by
 						// the converter below.
 						return int.MinValue;
 					}
-				return (y != null ? y.TypedSettings.BatteryPercentage : z.TypedSettings.BatteryPercentage);
+				return (activeReader != null ? activeReader.TypedSettings.BatteryPercentage : wirelessDevice.TypedSettings.BatteryPercentage);
 			};
 			olcDevicesBattery.AspectToStringConverter = delegate (object x)
 				{
@@ -458,11 +458,11 @@ namespace TagTool
 				};
 				olcDevicesState.AspectGetter = delegate (object x)
 				{
-					Device y = (x as Device);
-					return y == null ? null : Convert.ToString(y.State) + "\r\n" +
-					   (!string.IsNullOrEmpty(y.StatusMessage) ? y.StatusMessage :
-						(y.HasWarning ? "Warning: " + y.WarningMessage :
-						(y.IsNewerFirmwareAvailable ? "New firmware available!" : "")));
+					Device device = (x as Device);
+					return device == null ? null : Convert.ToString(device.State) + "\r\n" +
+					   (!string.IsNullOrEmpty(device.StatusMessage) ? device.StatusMessage :
+						(device.HasWarning ? "Warning: " + device.WarningMessage :
+						(device.IsNewerFirmwareAvailable ? "New firmware available!" : "")));
 				};
 
 				// Device rows are always grouped by device group, ascending, and sorted by serial
@@ -692,10 +692,10 @@ namespace TagTool
 
 		private void LoadSettings()
 		{
-			string c = m_Manager.Settings.General.DetectionTimeFormat;
-			plvDetectionDetails.DateTimeFormat = c;
-			plvTagDetails.DateTimeFormat = c;
-			plvDeviceDetails.DateTimeFormat = c;
+			string timeFormat = m_Manager.Settings.General.DetectionTimeFormat;
+			plvDetectionDetails.DateTimeFormat = timeFormat;
+			plvTagDetails.DateTimeFormat = timeFormat;
+			plvDeviceDetails.DateTimeFormat = timeFormat;
 		}
 
 		#endregion
