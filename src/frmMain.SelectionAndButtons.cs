@@ -123,27 +123,27 @@ namespace TagTool
 		/// Copies the list control's current selection into the matching m_Selected* list. Anything
 		/// that fails the "as" cast is added as null.
 		/// </summary>
-		private void UpdateSelection(ObjectListView plv)
+		private void UpdateSelection(ObjectListView list)
 		{
-			if (plv == olvDetections)
+			if (list == olvDetections)
 			{
 				m_SelectedDetections.Clear();
-				foreach (var item in plv.SelectedObjects) m_SelectedDetections.Add(item as Detection);
+				foreach (var item in list.SelectedObjects) m_SelectedDetections.Add(item as Detection);
 			}
-			else if (plv == olvTags)
+			else if (list == olvTags)
 			{
 				m_SelectedTags.Clear();
-				foreach (var item in plv.SelectedObjects) m_SelectedTags.Add(item as Tag);
+				foreach (var item in list.SelectedObjects) m_SelectedTags.Add(item as Tag);
 			}
-			else if (plv == olvOutputs)
+			else if (list == olvOutputs)
 			{
 				m_SelectedOutputs.Clear();
-				foreach (var item in plv.SelectedObjects) m_SelectedOutputs.Add(item as Output);
+				foreach (var item in list.SelectedObjects) m_SelectedOutputs.Add(item as Output);
 			}
-			else if (plv == olvDevices)
+			else if (list == olvDevices)
 			{
 				m_SelectedDevices.Clear();
-				foreach (var item in plv.SelectedObjects) m_SelectedDevices.Add(item as Device);
+				foreach (var item in list.SelectedObjects) m_SelectedDevices.Add(item as Device);
 			}
 		}
 

@@ -329,10 +329,10 @@ namespace TagTool
                 olvDevices.RefreshObjects(changedDevices);
                 if (m_SelectedDevices.Exists(d => changedDevices.Contains(d))) UpdateSelectionDetails(plvDeviceDetails);
 
-                List<DeviceReaderActive> aws = m_Manager.AvailableWirelessReaders;
+                List<DeviceReaderActive> wirelessReaders = m_Manager.AvailableWirelessReaders;
                 // The wireless combo box is only repopulated when its membership differs, which
                 // avoids resetting the user's dropdown on every tick.
-                if (tscDevicesWirelessInterface.Items.Count != aws.Count || aws.Exists(r => !tscDevicesWirelessInterface.Items.Contains(r)))
+                if (tscDevicesWirelessInterface.Items.Count != wirelessReaders.Count || wirelessReaders.Exists(r => !tscDevicesWirelessInterface.Items.Contains(r)))
                 {
                     tscDevicesWirelessInterface.BeginUpdate();
                     tscDevicesWirelessInterface.Items.Clear();
