@@ -889,7 +889,7 @@ namespace TagTool
             }
         }
 
-        private void M_TrayScanner_TrayScanFinished(object sender, EventArgs e)
+        private void M_Manager_TrayScanFinished(object sender, EventArgs e)
         {
              UpdateTrayStatus();
 

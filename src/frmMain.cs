@@ -47,7 +47,7 @@ namespace TagTool
 
 			Application.ThreadException += Application_ThreadException;
 
-			m_Manager.TrayScanFinished += M_TrayScanner_TrayScanFinished;
+			m_Manager.TrayScanFinished += M_Manager_TrayScanFinished;
 
 			m_SelectionDelayTimer = new System.Windows.Forms.Timer();
 			m_SelectionDelayTimer.Interval = 50;
