@@ -1922,7 +1922,7 @@ namespace TagTool
             this.olvDevices.HideSelection = false;
             this.olvDevices.Location = new System.Drawing.Point(0, 0);
             this.olvDevices.Name = "olvDevices";
-            this.olvDevices.RowHeight = DEFAULTCAP_TAGS;
+            this.olvDevices.RowHeight = 32;
             this.olvDevices.ShowGroups = false;
             this.olvDevices.ShowImagesOnSubItems = true;
             this.olvDevices.ShowItemCountOnGroups = true;

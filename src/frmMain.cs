@@ -17,7 +17,6 @@ namespace TagTool
 	public partial class frmMain : Form
 	{
 		const string STR_NO = "-";
-		const int DEFAULTCAP_TAGS = 32;
 
 		private Manager m_Manager;
 		private List<Device> m_SelectedDevices = new List<Device>();
