@@ -278,7 +278,7 @@ namespace TagTool
             olvProperties.SetObjects(m_FilteredProperties);
         }
 
-        private void UpdateDeviceConfigControls(bool forceChanged = false)
+        private void UpdateApplyDiscardButtons(bool forceChanged = false)
         {
             // forceChanged enables the buttons even when no property reports a change yet.
             bool anyChanged = forceChanged || (m_Properties != null && m_Properties.IsChanged);
@@ -330,7 +330,7 @@ namespace TagTool
                     if (!silent)
                         olvProperties.BuildList();
                 }
-                UpdateDeviceConfigControls(false);
+                UpdateApplyDiscardButtons(false);
                 if (ChangesApplied != null)
                     ChangesApplied.Invoke(this, new EventArgs());
             }
@@ -365,7 +365,7 @@ namespace TagTool
                     ChangesDiscarded.Invoke(this, new EventArgs());
             }
 
-            UpdateDeviceConfigControls(false);
+            UpdateApplyDiscardButtons(false);
         }
 
         #region Editing
@@ -492,7 +492,7 @@ namespace TagTool
 
             // Forced to true so Apply and Discard are enabled as soon as editing starts, before
             // any value has changed.
-            UpdateDeviceConfigControls(true);
+            UpdateApplyDiscardButtons(true);
         }
 
         private void M_EditControl_KeyDown(object sender, KeyEventArgs e)
@@ -583,7 +583,7 @@ namespace TagTool
             m_EditControl = null;
             m_EditProperty = null;
 
-            UpdateDeviceConfigControls(false);
+            UpdateApplyDiscardButtons(false);
         }
 
         private void olvProperties_CellEditFinished(object sender, BrightIdeasSoftware.CellEditEventArgs e)
