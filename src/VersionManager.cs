@@ -66,9 +66,8 @@ namespace TagTool
                 {
                     try
                     {
-                        string rfidSourcePath = packedFile;
-                        string rfidTargetPath = Path.Combine(m_FirmwarePath, Path.GetFileName(rfidSourcePath));
-                        File.Copy(rfidSourcePath, rfidTargetPath, false);
+                        string targetPath = Path.Combine(m_FirmwarePath, Path.GetFileName(packedFile));
+                        File.Copy(packedFile, targetPath, false);
                     }
                     catch { }
                 }
