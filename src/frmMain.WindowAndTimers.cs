@@ -55,10 +55,10 @@ namespace TagTool
             base.WndProc(ref m);
             if (m.Msg == 0x219/*WM_DEVICECHANGE*/)
             {
-                // For WM_DEVICECHANGE the event type is carried in WParam, not LParam, despite the
-                // local name. 0x8000 and 0x8004 are the arrival and removal-complete event codes.
-                int lParam = (int)m.WParam;
-                if (lParam == 0x8000 || lParam == 0x8004)
+                // For WM_DEVICECHANGE the event type is carried in WParam, not LParam. 0x8000 and
+                // 0x8004 are the arrival and removal-complete event codes.
+                int eventType = (int)m.WParam;
+                if (eventType == 0x8000 || eventType == 0x8004)
                 {
                     // Device Arrival or Device Removal
 
