@@ -431,7 +431,7 @@ namespace TagTool
                 ButtonEditor editor = new ButtonEditor(true);
                 // With differing values the button editor starts empty.
                 editor.Value = (m_EditProperty.IsSame) ? m_EditProperty.Value : null;
-                editor.ButtonClicked += Be_ButtonClicked;
+                editor.ButtonClicked += Editor_ButtonClicked;
                 e.Control = editor;
             }
             #endregion
@@ -511,7 +511,7 @@ namespace TagTool
             }
         }
 
-        private void Be_ButtonClicked(object sender, EventArgs e)
+        private void Editor_ButtonClicked(object sender, EventArgs e)
         {
             ButtonEditor buttonEditor = m_EditControl as ButtonEditor;
             if (m_EditProperty == null || m_EditProperty.Editor == null || buttonEditor == null)
