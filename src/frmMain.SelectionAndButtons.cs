@@ -41,7 +41,7 @@ namespace TagTool
 				// A StatusProgress of -1 means the device has no progress to report.
 				bool hasProgress = m_SelectedDevices.Exists(d => d.StatusProgress != -1);
 				bool presentCanConnect = presentDevices.Exists((d) => d is DeviceReader);
-				bool presentIsConnectable = presentDevices.Exists((d) => d is DeviceReader && d.IsConnected);
+				bool presentIsConnected = presentDevices.Exists((d) => d is DeviceReader && d.IsConnected);
 				bool presentCanReset = presentDevices.Exists((d) => d is DeviceReaderRr && d.IsConnected && d.IsFirmwareSupported);
 				bool hasWireless = m_SelectedDevices.Exists(d => d is DeviceWireless);
 				// Shutdown is enabled only if at least one selected wireless device is both
@@ -53,8 +53,8 @@ namespace TagTool
 				tsbDeviceConnect.Enabled = presentCanConnect;
 				// The same button toggles between connect and disconnect. It shows "Disconnect" as
 				// soon as any present reader in the selection is connected.
-				tsbDeviceConnect.Text = presentIsConnectable ? "Disconnect" : "Connect";
-				tsbDeviceConnect.Image = presentIsConnectable ? global::TagTool.Properties.Resources.link_break : global::TagTool.Properties.Resources.link;
+				tsbDeviceConnect.Text = presentIsConnected ? "Disconnect" : "Connect";
+				tsbDeviceConnect.Image = presentIsConnected ? global::TagTool.Properties.Resources.link_break : global::TagTool.Properties.Resources.link;
 				tsbDeviceReset.Visible = canReset;
 				tsbDeviceReset.Enabled = presentCanReset;
 				tsbDeviceShutdown.Visible = hasWireless;
@@ -62,7 +62,7 @@ namespace TagTool
 				// The test dialog works on a single device, so the button appears only when
 				// exactly one barcode reader is selected.
 				tsbDeviceTest.Visible = ((m_SelectedDevices.Count == 1) && (m_SelectedDevices[0] is DeviceReaderBarcode));
-				tsbDeviceTest.Enabled = presentIsConnectable;
+				tsbDeviceTest.Enabled = presentIsConnected;
 				tsbDeviceFlash.Visible = canReset;
 				tsbDeviceFlash.Enabled = canUpdateFirmware;
 				tsbDeviceSep.Visible = haveDevices;
@@ -70,7 +70,7 @@ namespace TagTool
 				// The console is offered only in advanced mode and only for a single
 				// DeviceReaderActiveAscii, which matches the check in tsbDeviceConsole_Click.
 				tsbDeviceConsole.Visible = (tsbDeviceAdvanced.Checked && haveDevices && ((m_SelectedDevices.Count == 1) && (m_SelectedDevices[0] is DeviceReaderActiveAscii)));
-				tsbDeviceConsole.Enabled = presentIsConnectable;
+				tsbDeviceConsole.Enabled = presentIsConnected;
 				spcDevices.Panel2Collapsed = !haveSameDevices;
 				pgbDeviceProgress.Visible = haveDevices && hasProgress;
 				plvDeviceDetails.Editable = canEditDetails;
